@@ -25,7 +25,6 @@ using QuaraRia.ViewModels;
 using QuaraRia.Services;
 using QuaraRia.Properties;
 using QuaraRia.Views;
-using QuaraRia.Converter;
 
 namespace QuaraRia
 {

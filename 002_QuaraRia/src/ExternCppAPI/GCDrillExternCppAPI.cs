@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Text;
+using Mastercam.IO;
+
+namespace QuaraRia.ExternCppAPI
+{
+    /// <summary>
+    /// ネイティブ側の処理(ホストの部品、Opライブラリ、ツールパス作成)
+    /// </summary>
+    public static class GCDrillExternCppAPI
+    {
+        /// <summary>
+        /// Writes the open part's file name, without folder and extension, into sb; at most
+        /// capacity - 1 characters, as a native buffer keeps one for its terminator. No part gives
+        /// an empty name.
+        /// </summary>
+        public static void GetMcamPartFileNameW(int capacity, StringBuilder sb)
+        {
+            string name = Path.GetFileNameWithoutExtension(FileManager.CurrentFileName ?? string.Empty);
+            sb.Clear();
+            sb.Append(name.Length < capacity ? name : name.Substring(0, Math.Max(0, capacity - 1)));
+        }
+
+        public static void CreateToolPathfromJson()
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void OpenCreatedToolPathFile()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

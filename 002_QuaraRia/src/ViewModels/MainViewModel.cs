@@ -1,0 +1,9 @@
+namespace QuaraRia.ViewModels
+{
+    /// <summary>
+    /// メイン画面のデータコンテキスト
+    /// </summary>
+    public class MainViewModel
+    {
+    }
+}
