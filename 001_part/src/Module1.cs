@@ -1011,7 +1011,7 @@ internal partial class Module1
 	internal static unsafe bool HasValueGa(boost.ga* optional)
 	{
 		int flag;
-		if (!HasValueHj((boost.optional_detail.hj*)optional))
+		if (HasValueHj((boost.optional_detail.hj*)optional))
 		{
 			flag = 1;
 		}
@@ -1027,7 +1027,7 @@ internal partial class Module1
 	internal static unsafe bool HasValueGb(boost.gb* optional)
 	{
 		int flag;
-		if (!HasValueHk((boost.optional_detail.hk*)optional))
+		if (HasValueHk((boost.optional_detail.hk*)optional))
 		{
 			flag = 1;
 		}
@@ -1043,7 +1043,7 @@ internal partial class Module1
 	internal static unsafe bool HasValueGc(boost.gc* optional)
 	{
 		int flag;
-		if (!HasValueHl((boost.optional_detail.hl*)optional))
+		if (HasValueHl((boost.optional_detail.hl*)optional))
 		{
 			flag = 1;
 		}
@@ -1059,7 +1059,7 @@ internal partial class Module1
 	internal static unsafe bool HasValueFz(boost.fz* optional)
 	{
 		int flag;
-		if (!HasValueGf((boost.optional_detail.gf*)optional))
+		if (HasValueGf((boost.optional_detail.gf*)optional))
 		{
 			flag = 1;
 		}
