@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	// The C runtime; QuaraRia.Interop.dll.config maps ucrtbase to libc off Windows.
+	// The C runtime; the assembly's .dll.config maps ucrtbase to libc off Windows (Mono).
 	[DllImport("ucrtbase", CallingConvention = CallingConvention.Cdecl)]
 	internal static extern unsafe int fgetc(_iobuf* _Stream);
 
@@ -65,11 +65,14 @@ internal partial class Module1
 	internal static unsafe void FreeBlock(void* block, ulong bytes) => Marshal.FreeHGlobal((IntPtr)block);
 
 	// Byte counts of count elements; they throw when the product overflows, as the C++ library does.
-	internal static ulong MaxElementsFor184Bytes(ulong count) => checked(count * 184);
+	internal static ulong MaxElementsFor184Bytes(ulong count) => SizeOfElements(count, 184);
 
-	internal static ulong MaxElementsFor144Bytes(ulong count) => checked(count * 144);
+	internal static ulong MaxElementsFor144Bytes(ulong count) => SizeOfElements(count, 144);
 
-	internal static ulong MaxElementsFor72Bytes(ulong count) => checked(count * 72);
+	internal static ulong MaxElementsFor72Bytes(ulong count) => SizeOfElements(count, 72);
+
+	// An explicit test: Mono's checked ulong multiply misses some overflows.
+	private static ulong SizeOfElements(ulong count, ulong size) => count > ulong.MaxValue / size ? throw new OverflowException() : count * size;
 
 	// Strings.
 	internal static unsafe ulong GetStringLength(sbyte* text)
@@ -189,7 +192,7 @@ internal partial class Module1
 			count = (ulong)(v[2] - v[0]) / stride;
 			ulong grown = count + Math.Max(count / 2, 1);
 			old = v[0];
-			v[0] = (byte*)AllocateBlock(checked(grown * stride));
+			v[0] = (byte*)AllocateBlock(SizeOfElements(grown, stride));
 			Buffer.MemoryCopy(old, v[0], count * stride, count * stride);
 			v[1] = v[0] + count * stride;
 			v[2] = v[0] + grown * stride;
