@@ -22,6 +22,16 @@ namespace QuaraRia.ExternCppAPI
             sb.Append(name.Length < capacity ? name : name.Substring(0, Math.Max(0, capacity - 1)));
         }
 
+        public static void ChangeSolidFaceColor(int face, int color)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void RebuildMcamGraphics()
+        {
+            throw new NotImplementedException();
+        }
+
         public static void CreateToolPathfromJson()
         {
             throw new NotImplementedException();
