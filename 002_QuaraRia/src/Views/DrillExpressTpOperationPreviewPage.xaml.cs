@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using QuaraRia.Models;
+using QuaraRia.ViewModels;
+
+namespace QuaraRia.Views
+{
+    /// <summary>
+    /// DrillExpressTpOperationPreviewPage.xaml の相互作用ロジック
+    /// </summary>
+    public partial class DrillExpressTpOperationPreviewPage : Page
+    {
+        public bool IsDarkMode { get; set; }
+        /// <summary>Some step got no toolpath; the caller then shows the error list.</summary>
+        public bool IsLogOutput { get; private set; }
+        internal DrillExpressSettingsViewModel SettingsVM { get; private set; } = new DrillExpressSettingsViewModel();
+        private DrillExpressExecOperationsViewModel ExecOperationVM = new DrillExpressExecOperationsViewModel();
+        private DrillExpressTpOperationListViewModel TpOpListVM = new DrillExpressTpOperationListViewModel();
+        private TpOperationList TpOpList = new TpOperationList();
+        // 0: ソリッド>工具平面>工具, 1: ソリッド>工具>工具平面, 2: 工具>ソリッド>工具平面, 3: 工具
+        private int PreviewMode = 0;
+
+        /// <summary>
+        /// Builds the operations of the ticked groups from the tool search results, sorts them by
+        /// the sort rules and shows them; the assignment log and the steps left without a
+        /// toolpath go back through logs and errors.
+        /// </summary>
+        public DrillExpressTpOperationPreviewPage(DrillExpressSettingsViewModel deSettingsVM, DrillExpressExecOperationsViewModel deExecOpVM,
+            ObservableCollection<OpToolSearch> toolSearchResult, ref List<LogString> logs, ref List<TpOpAssignError> errors)
+        {
+            InitializeComponent();
+            SettingsVM = deSettingsVM;
+            ExecOperationVM = deExecOpVM;
+            IsDarkMode = SettingsVM.GCDrillConfig.IsDarkMode;
+            GCDrillExpressCommonEvent.SwitchTheme(this, IsDarkMode);
+
+            IsLogOutput = CreateTpOperationModel.SetSelectTooltoHoleGroup(SettingsVM.GCDrillGVal.GCSettings.op_library_folder,
+                ExecOperationVM.HoleGrp_AssignTree, toolSearchResult, ref logs, out TpOperationList tpOpList, ref errors);
+            TpOpList = CreateTpOperationModel.SortTpOperationList(SettingsVM, tpOpList);
+            DataContext = TpOpListVM;
+            // Checking the first order draws the tree and saves the list.
+            SolidPlaneToolRadioButton.IsChecked = true;
+        }
+
+        /// <summary>
+        /// Redraws the tree in the chosen order and saves the list in that order for the
+        /// toolpath creation.
+        /// </summary>
+        private void RefreshPreview()
+        {
+            switch (PreviewMode)
+            {
+                case 0:
+                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidPlaneToolTemplate");
+                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetSolidPlaneToolTree(TpOpList);
+                    break;
+                case 1:
+                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidToolPlaneTemplate");
+                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetSolidToolPlaneTree(TpOpList);
+                    break;
+                case 2:
+                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("ToolSolidPlaneTemplate");
+                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetToolSolidPlaneTree(TpOpList);
+                    break;
+                case 3:
+                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidPlaneToolToolTemplate");
+                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetToolOnlyTree(TpOpList);
+                    break;
+            }
+            ChangeToolButton.IsEnabled = false;
+            string jsonPath = GCDrillExpressGetFilePath.JsonTpOperationPath();
+            if (jsonPath != string.Empty) GCDrillExportJson.ExpJsonGeneric(jsonPath, TpOpList);
+        }
+
+        private void BackButton_Click(object sender, RoutedEventArgs e)
+        {
+            NavigationService.Navigate(new DrillExpressAssignHoleDefinitionPage(SettingsVM, ExecOperationVM));
+        }
+
+        private void PreviewModeRadioButton_Checked(object sender, RoutedEventArgs e)
+        {
+            PreviewMode = Convert.ToInt32(((RadioButton)sender).Tag);
+            RefreshPreview();
+        }
+
+        private void TpOperationTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            // Only an operation has a tool to change.
+            if (TpOperationTreeView.SelectedItem is TpOperationViewModel opVM)
+            {
+                TpOpListVM.TpOperationInfo = new TpOperationInfoViewModel(TpOpList.OperationList[opVM.OperNumber - 1]);
+                ChangeToolButton.IsEnabled = true;
+            }
+            else
+            {
+                ChangeToolButton.IsEnabled = false;
+            }
+        }
+
+        private void MoveUpButton_Click(object sender, RoutedEventArgs e) => MoveSelectedNode(true);
+
+        private void MoveDownButton_Click(object sender, RoutedEventArgs e) => MoveSelectedNode(false);
+
+        /// <summary>
+        /// Moves the selected operation past its neighbour, or the selected tool, plane or solid
+        /// block past the neighbouring block of its level, then redraws.
+        /// </summary>
+        private void MoveSelectedNode(bool IsMoveUpper)
+        {
+            object selected = TpOperationTreeView.SelectedItem;
+            if (selected is TpOperationViewModel opVM)
+            {
+                int moveId = opVM.OperNumber - 1;
+                int destId = IsMoveUpper ? moveId - 1 : moveId + 1;
+                if (destId < 0 || destId >= TpOpList.OperationList.Count) return;
+                CreateTpOperationModel.MoveTpOperationByOperation(moveId, destId, ref TpOpList);
+            }
+            else if (selected is TpOperationToolViewModel toolVM)
+                CreateTpOperationModel.MoveTpOperationByTool(toolVM, PreviewMode, IsMoveUpper, ref TpOpList);
+            else if (selected is TpOperationPlaneViewModel planeVM)
+                CreateTpOperationModel.MoveTpOperationByPlane(planeVM, PreviewMode, IsMoveUpper, ref TpOpList);
+            else if (selected is TpOperationSolidViewModel solidVM)
+                CreateTpOperationModel.MoveTpOperationBySolid(solidVM, PreviewMode, IsMoveUpper, ref TpOpList);
+            else
+                return;
+            RefreshPreview();
+        }
+
+        /// <summary>
+        /// Edits the sort rules in their own window; after "保存してソート" the operations are
+        /// sorted again by the saved rules.
+        /// </summary>
+        private void SortButton_Click(object sender, RoutedEventArgs e)
+        {
+            DrillExpressTpSortSettingFrame sortFrame = new DrillExpressTpSortSettingFrame(new SettingPathSortPage(null, new DrillExpressSettingsViewModel(SettingsVM)));
+            MainView sortWindow = new MainView(sortFrame);
+            sortWindow.Owner = MainView.FindParentWindow(this);
+            sortWindow.ShowDialog();
+            if (sortFrame.Result)
+            {
+                SettingsVM = sortFrame.ResetSettingsVM;
+                TpOpList = CreateTpOperationModel.SortTpOperationList(SettingsVM, TpOpList);
+                RefreshPreview();
+            }
+        }
+
+        /// <summary>
+        /// Picks another of the selected operation's candidate tools in its own window.
+        /// </summary>
+        private void ChangeToolButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (!(TpOperationTreeView.SelectedItem is TpOperationViewModel opVM)) return;
+            DrillExpressTpOperationChangeTool changeToolPage = new DrillExpressTpOperationChangeTool(SettingsVM, TpOpListVM);
+            MainView changeToolWindow = new MainView(changeToolPage);
+            changeToolWindow.Owner = MainView.FindParentWindow(this);
+            changeToolWindow.ShowDialog();
+            if (changeToolPage.Result)
+            {
+                TpOpList.OperationList[opVM.OperNumber - 1].UseTool = changeToolPage.ChangeTool;
+                RefreshPreview();
+            }
+        }
+    }
+}
