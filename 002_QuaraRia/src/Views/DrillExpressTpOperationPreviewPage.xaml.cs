@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -19,9 +20,6 @@ namespace QuaraRia.Views
         internal DrillExpressSettingsViewModel SettingsVM { get; private set; } = new DrillExpressSettingsViewModel();
         private DrillExpressExecOperationsViewModel ExecOperationVM = new DrillExpressExecOperationsViewModel();
         private DrillExpressTpOperationListViewModel TpOpListVM = new DrillExpressTpOperationListViewModel();
-        private TpOperationList TpOpList = new TpOperationList();
-        // 0: ソリッド>工具平面>工具, 1: ソリッド>工具>工具平面, 2: 工具>ソリッド>工具平面, 3: 工具
-        private int PreviewMode = 0;
 
         /// <summary>
         /// Builds the operations of the ticked groups from the tool search results, sorts them by
@@ -39,11 +37,16 @@ namespace QuaraRia.Views
 
             IsLogOutput = CreateTpOperationModel.SetSelectTooltoHoleGroup(SettingsVM.GCDrillGVal.GCSettings.op_library_folder,
                 ExecOperationVM.HoleGrp_AssignTree, toolSearchResult, ref logs, out TpOperationList tpOpList, ref errors);
-            TpOpList = CreateTpOperationModel.SortTpOperationList(SettingsVM, tpOpList);
+            TpOpListVM.TpOperations = CreateTpOperationModel.SortTpOperationList(SettingsVM, tpOpList);
             DataContext = TpOpListVM;
             // Checking the first order draws the tree and saves the list.
             SolidPlaneToolRadioButton.IsChecked = true;
         }
+
+        // Tree templates of the four orders: 0 ソリッド>工具平面>工具, 1 ソリッド>工具>工具平面,
+        // 2 工具>ソリッド>工具平面, 3 工具
+        private static readonly string[] PreviewTreeTemplateKeys =
+            { "SolidPlaneToolTemplate", "SolidToolPlaneTemplate", "ToolSolidPlaneTemplate", "ToolOperationTemplate" };
 
         /// <summary>
         /// Redraws the tree in the chosen order and saves the list in that order for the
@@ -51,28 +54,12 @@ namespace QuaraRia.Views
         /// </summary>
         private void RefreshPreview()
         {
-            switch (PreviewMode)
-            {
-                case 0:
-                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidPlaneToolTemplate");
-                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetSolidPlaneToolTree(TpOpList);
-                    break;
-                case 1:
-                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidToolPlaneTemplate");
-                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetSolidToolPlaneTree(TpOpList);
-                    break;
-                case 2:
-                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("ToolSolidPlaneTemplate");
-                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetToolSolidPlaneTree(TpOpList);
-                    break;
-                case 3:
-                    TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource("SolidPlaneToolToolTemplate");
-                    TpOperationTreeView.ItemsSource = CreateTpOperationModel.SetToolOnlyTree(TpOpList);
-                    break;
-            }
+            TpOpListVM.SetPreviewTree();
+            TpOperationTreeView.ItemTemplate = (DataTemplate)FindResource(PreviewTreeTemplateKeys[TpOpListVM.PreviewMode]);
+            TpOperationTreeView.ItemsSource = TpOpListVM.PreviewMode < 2 ? (IEnumerable)TpOpListVM.SolidTree : TpOpListVM.ToolTree;
             ChangeToolButton.IsEnabled = false;
             string jsonPath = GCDrillExpressGetFilePath.JsonTpOperationPath();
-            if (jsonPath != string.Empty) GCDrillExportJson.ExpJsonGeneric(jsonPath, TpOpList);
+            if (jsonPath != string.Empty) GCDrillExportJson.ExpJsonGeneric(jsonPath, TpOpListVM.TpOperations);
         }
 
         private void BackButton_Click(object sender, RoutedEventArgs e)
@@ -82,7 +69,7 @@ namespace QuaraRia.Views
 
         private void PreviewModeRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            PreviewMode = Convert.ToInt32(((RadioButton)sender).Tag);
+            TpOpListVM.PreviewMode = Convert.ToInt32(((RadioButton)sender).Tag);
             RefreshPreview();
         }
 
@@ -91,7 +78,7 @@ namespace QuaraRia.Views
             // Only an operation has a tool to change.
             if (TpOperationTreeView.SelectedItem is TpOperationViewModel opVM)
             {
-                TpOpListVM.TpOperationInfo = new TpOperationInfoViewModel(TpOpList.OperationList[opVM.OperNumber - 1]);
+                TpOpListVM.TpOperationInfo = new TpOperationInfoViewModel(opVM.TpOperation);
                 ChangeToolButton.IsEnabled = true;
             }
             else
@@ -111,21 +98,24 @@ namespace QuaraRia.Views
         private void MoveSelectedNode(bool IsMoveUpper)
         {
             object selected = TpOperationTreeView.SelectedItem;
+            TpOperationList tpOpList = TpOpListVM.TpOperations;
+            int previewMode = TpOpListVM.PreviewMode;
             if (selected is TpOperationViewModel opVM)
             {
                 int moveId = opVM.OperNumber - 1;
                 int destId = IsMoveUpper ? moveId - 1 : moveId + 1;
-                if (destId < 0 || destId >= TpOpList.OperationList.Count) return;
-                CreateTpOperationModel.MoveTpOperationByOperation(moveId, destId, ref TpOpList);
+                if (destId < 0 || destId >= tpOpList.OperationList.Count) return;
+                CreateTpOperationModel.MoveTpOperationByOperation(moveId, destId, ref tpOpList);
             }
             else if (selected is TpOperationToolViewModel toolVM)
-                CreateTpOperationModel.MoveTpOperationByTool(toolVM, PreviewMode, IsMoveUpper, ref TpOpList);
+                CreateTpOperationModel.MoveTpOperationByTool(toolVM, previewMode, IsMoveUpper, ref tpOpList);
             else if (selected is TpOperationPlaneViewModel planeVM)
-                CreateTpOperationModel.MoveTpOperationByPlane(planeVM, PreviewMode, IsMoveUpper, ref TpOpList);
+                CreateTpOperationModel.MoveTpOperationByPlane(planeVM, previewMode, IsMoveUpper, ref tpOpList);
             else if (selected is TpOperationSolidViewModel solidVM)
-                CreateTpOperationModel.MoveTpOperationBySolid(solidVM, PreviewMode, IsMoveUpper, ref TpOpList);
+                CreateTpOperationModel.MoveTpOperationBySolid(solidVM, previewMode, IsMoveUpper, ref tpOpList);
             else
                 return;
+            TpOpListVM.TpOperations = tpOpList;
             RefreshPreview();
         }
 
@@ -142,7 +132,7 @@ namespace QuaraRia.Views
             if (sortFrame.Result)
             {
                 SettingsVM = sortFrame.ResetSettingsVM;
-                TpOpList = CreateTpOperationModel.SortTpOperationList(SettingsVM, TpOpList);
+                TpOpListVM.TpOperations = CreateTpOperationModel.SortTpOperationList(SettingsVM, TpOpListVM.TpOperations);
                 RefreshPreview();
             }
         }
@@ -159,7 +149,7 @@ namespace QuaraRia.Views
             changeToolWindow.ShowDialog();
             if (changeToolPage.Result)
             {
-                TpOpList.OperationList[opVM.OperNumber - 1].UseTool = changeToolPage.ChangeTool;
+                opVM.TpOperation.UseTool = changeToolPage.ChangeTool;
                 RefreshPreview();
             }
         }
