@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 using Mastercam.IO;
+using Mastercam.Tables;
+using QuaraRia.Models;
 
 namespace QuaraRia.ExternCppAPI
 {
@@ -20,6 +22,39 @@ namespace QuaraRia.ExternCppAPI
             string name = Path.GetFileNameWithoutExtension(FileManager.CurrentFileName ?? string.Empty);
             sb.Clear();
             sb.Append(name.Length < capacity ? name : name.Substring(0, Math.Max(0, capacity - 1)));
+        }
+
+        // GetOpLibraryTpCount で読んだOpライブラリ(GetOpLibraryTpInfomation が番号で参照する)
+        private static OperationLibrary loadedOpLibrary = new OperationLibrary();
+
+        /// <summary>
+        /// Loads the operation library and gives its number of toolpaths; a file that can't be
+        /// read gives 0.
+        /// </summary>
+        public static void GetOpLibraryTpCount(string opLibPath, out int count)
+        {
+            try
+            {
+                loadedOpLibrary = OperationLibrary.Load(opLibPath);
+            }
+            catch (Exception)
+            {
+                loadedOpLibrary = new OperationLibrary();
+            }
+            count = loadedOpLibrary.Operations.Count;
+        }
+
+        /// <summary>
+        /// Fills opLibInfo from the toolpath at index of the library GetOpLibraryTpCount loaded.
+        /// </summary>
+        public static void GetOpLibraryTpInfomation(int index, OpLibInfo opLibInfo)
+        {
+            LibraryOperation op = loadedOpLibrary.Operations[index];
+            opLibInfo.OpId = op.OpId;
+            opLibInfo.GroupId = op.GroupId;
+            opLibInfo.GroupName = op.GroupName;
+            opLibInfo.ToolTypeNum = op.ToolType;
+            opLibInfo.CycleTypeNum = op.CycleType;
         }
 
         public static void ChangeSolidFaceColor(int face, int color)

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel.Design.Serialization;
 using System.Collections.ObjectModel;
 
-using GCDrillExpressAPI;
 using QuaraRia.ViewModels;
 using QuaraRia.Models;
 
