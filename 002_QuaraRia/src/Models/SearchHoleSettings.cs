@@ -5,5 +5,9 @@ namespace QuaraRia.Models
     /// </summary>
     public class SearchHoleSettings
     {
+        /// <summary>
+        /// 同軸・連続・同一形状の判定許容値(mm)
+        /// </summary>
+        public double tolerance { get; set; } = 0.001;
     }
 }
