@@ -22,14 +22,15 @@ namespace QuaraRia.ExternCppAPI
             sb.Append(name.Length < capacity ? name : name.Substring(0, Math.Max(0, capacity - 1)));
         }
 
+        /// <summary>Sets a face's colour in the open part and marks it changed; unknown faces are skipped.</summary>
         public static void ChangeSolidFaceColor(int face, int color)
         {
-            throw new NotImplementedException();
+            FileManager.SetFaceColor(face, color);
         }
 
         public static void RebuildMcamGraphics()
         {
-            throw new NotImplementedException();
+            GraphicsManager.Repaint();
         }
 
         public static void CreateToolPathfromJson()
