@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using QuaraRia.Models;
-using System.Collections.Generic;
-using System.Windows.Media;
 
 namespace QuaraRia.ViewModels
 {
@@ -25,12 +23,6 @@ namespace QuaraRia.ViewModels
         /// 穴検索設定
         /// </summary>
         public SearchHoleSettings SearchHoleSettings { get; set; } = new SearchHoleSettings();
-        /// <summary>
-        /// ホストのカラーパレット(色番号→ブラシ)。計算で返し、保存しない
-        /// </summary>
-        [JsonIgnore]
-        internal Dictionary<int, SolidColorBrush> ColorPalletDictionary => DrillExpressSettingsModel.GetColorPalletDictionary();
-
         public GCDrillExpressConfig()
         {
         }
