@@ -125,7 +125,7 @@ namespace QuaraRia.Views
         /// </summary>
         private void SortButton_Click(object sender, RoutedEventArgs e)
         {
-            DrillExpressTpSortSettingFrame sortFrame = new DrillExpressTpSortSettingFrame(new SettingPathSortPage(null, new DrillExpressSettingsViewModel(SettingsVM)));
+            DrillExpressTpSortSettingFrame sortFrame = new DrillExpressTpSortSettingFrame(new SettingPathSortPage(null, SettingsVM));
             MainView sortWindow = new MainView(sortFrame);
             sortWindow.Owner = MainView.FindParentWindow(this);
             sortWindow.ShowDialog();
