@@ -1937,8 +1937,8 @@ namespace QuaraRia.Models
         /// <summary>
         /// Moves all operations of one solid node past the adjacent run of the neighbouring solid.
         /// Modes 0 and 1 use solid-level nodes, so the run is all adjacent operations of that
-        /// solid. In mode 2 the solid sits under a tool, so the run also has to keep the block
-        /// edge's tool and solid.
+        /// solid. In mode 2 the solid sits under a tool, so the neighbouring solid's run also has to
+        /// keep the block edge's tool.
         /// </summary>
         public static void MoveTpOperationBySolid(TpOperationSolidViewModel moveSolidVM, int iPreviewMode, bool IsMoveUpper, ref TpOperationList tpOperationList)
         {
@@ -2103,7 +2103,7 @@ namespace QuaraRia.Models
                             }
                             if (item1.SortedTpId >= 0)
                             {
-                                if (item.UseTool.ToolNum == item1.UseTool.ToolNum && item.UseTool.ToolName == item1.UseTool.ToolName && item.SldTag == item1.SldTag)
+                                if (item.UseTool.ToolNum == item1.UseTool.ToolNum && item.UseTool.ToolName == item1.UseTool.ToolName && item.SldTag == SldTaglower)
                                 {
                                     destOpIds.Add(item.SortedTpId);
                                 }
@@ -2131,7 +2131,7 @@ namespace QuaraRia.Models
                             }
                             if (item1.SortedTpId >= 0)
                             {
-                                if (item.UseTool.ToolNum == item1.UseTool.ToolNum && item.UseTool.ToolName == item1.UseTool.ToolName && item.SldTag == item1.SldTag)
+                                if (item.UseTool.ToolNum == item1.UseTool.ToolNum && item.UseTool.ToolName == item1.UseTool.ToolName && item.SldTag == SldTaglower)
                                 {
                                     destOpIds.Add(item.SortedTpId);
                                 }

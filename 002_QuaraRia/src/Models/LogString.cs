@@ -12,6 +12,7 @@ namespace QuaraRia.Models
             LogMessage = "";
             bTimeStamp = false;
         }
+        public LogString(string message) : this(message, false) { }
         /// <summary>
         /// With btime the message gets the current time prefix, e.g. "14:05:09: started".
         /// </summary>

@@ -46,8 +46,8 @@ namespace QuaraRia.Views
             //円柱ソリッドおよび工具平面を解析し，穴グループを検出する
             List<LogString> logs = new List<LogString>();
             logs.Add(new LogString("--------------------------------------------------", false));
-            logs.Add(new LogString("穴形状解析を実行:" + DrateViaExpressGetFilePath.GetMcamFileName(), true));
-            AnalysisHoleGroupsModel.AnalyzeCylinderModelAndToolPlane(SettingsVM.DrateViaConfig.SearchHoleSettings,
+            logs.Add(new LogString("穴形状解析を実行:" + GCDrillExpressGetFilePath.GetMcamFileName(), true));
+            AnalysisHoleGroupsModel.AnalyzeCylinderModelAndToolPlane(SettingsVM.GCDrillConfig.SearchHoleSettings,
                                                                        ref AnlsHlGrp, ref AnlsTlPln);
             // Always true, so the assignment step below runs every time in this constructor.
             bool isAnalyzed = true;
@@ -57,8 +57,8 @@ namespace QuaraRia.Views
             logger.LogList(logs);
 
 
-            IsDarkMode = SettingsVM.DrateViaConfig.IsDarkMode;
-            DrateViaExpressCommonEvent.SwitchTheme<DrillExpressAssignHoleDefinitionPage>(this, IsDarkMode);
+            IsDarkMode = SettingsVM.GCDrillConfig.IsDarkMode;
+            GCDrillExpressCommonEvent.SwitchTheme<DrillExpressAssignHoleDefinitionPage>(this, IsDarkMode);
 
             if (isAnalyzed)
             {
@@ -86,8 +86,8 @@ namespace QuaraRia.Views
             InitializeComponent();
             ExecOperationVM = deExecOpVM;
             SettingsVM = new DrillExpressSettingsViewModel(deSettingsVM);
-            IsDarkMode = SettingsVM.DrateViaConfig.IsDarkMode;
-            DrateViaExpressCommonEvent.SwitchTheme<DrillExpressAssignHoleDefinitionPage>(this, IsDarkMode);
+            IsDarkMode = SettingsVM.GCDrillConfig.IsDarkMode;
+            GCDrillExpressCommonEvent.SwitchTheme<DrillExpressAssignHoleDefinitionPage>(this, IsDarkMode);
             DataContext = ExecOperationVM;
         }
 
@@ -191,7 +191,7 @@ namespace QuaraRia.Views
             Grid windowGrid = (Grid)window.Content;
             windowGrid.Children.Add(overlayBorder);
             DialogChangeAssignToolPlane dialog = new DialogChangeAssignToolPlane(ChgSelectHolGrpAssVMList,
-                                                                                 SettingsVM.DrateViaConfig.IsDarkMode);
+                                                                                 SettingsVM.GCDrillConfig.IsDarkMode);
             dialog.Owner = window;
             //親ウインドウを基準に表示位置調整
             Point point = button.TransformToAncestor(this).Transform(new Point(0, 0));
@@ -235,7 +235,7 @@ namespace QuaraRia.Views
             windowGrid.Children.Add(overlayBorder);
 
             DialogChangeAssignHoleDefinition dialog = new DialogChangeAssignHoleDefinition(ChgHoleAssignVMList,
-                                                                                           SettingsVM.DrateViaConfig.IsDarkMode);
+                                                                                           SettingsVM.GCDrillConfig.IsDarkMode);
             dialog.Owner = window;
             //親ウインドウを基準に表示位置調整
             Point point = button.TransformToAncestor(this).Transform(new Point(0, 0));
@@ -288,7 +288,7 @@ namespace QuaraRia.Views
             Grid windowGrid = (Grid)window.Content;
             windowGrid.Children.Add(overlayBorder);
             DialogChangeAssignToolPlane dialog = new DialogChangeAssignToolPlane(PlaneVM,
-                                                                                 SettingsVM.DrateViaConfig.IsDarkMode);
+                                                                                 SettingsVM.GCDrillConfig.IsDarkMode);
             dialog.Owner = window;
             //親ウインドウを基準に表示位置調整
             Point point = button.TransformToAncestor(this).Transform(new Point(0, 0));
@@ -328,7 +328,7 @@ namespace QuaraRia.Views
             overlayBorder.Style = (System.Windows.Style)this.FindResource("GeneralDialogOverlayBorderStyle");
             Grid windowGrid = (Grid)window.Content;
             windowGrid.Children.Add(overlayBorder);
-            DialogChangeAssignToolPlane dialog = new DialogChangeAssignToolPlane(hlAssignVM, SettingsVM.DrateViaConfig.IsDarkMode);
+            DialogChangeAssignToolPlane dialog = new DialogChangeAssignToolPlane(hlAssignVM, SettingsVM.GCDrillConfig.IsDarkMode);
             dialog.Owner = window;
             //親ウインドウを基準に表示位置調整
             Point point = button.TransformToAncestor(this).Transform(new Point(0, 0));
@@ -362,7 +362,7 @@ namespace QuaraRia.Views
             Grid windowGrid = (Grid)window.Content;
             windowGrid.Children.Add(overlayBorder);
 
-            DialogChangeAssignHoleDefinition dialog = new DialogChangeAssignHoleDefinition(hlAssignVM, SettingsVM.DrateViaConfig.IsDarkMode);
+            DialogChangeAssignHoleDefinition dialog = new DialogChangeAssignHoleDefinition(hlAssignVM, SettingsVM.GCDrillConfig.IsDarkMode);
             dialog.Owner = window;
             //親ウインドウを基準に表示位置調整
             Point point = button.TransformToAncestor(this).Transform(new Point(0, 0));
@@ -437,7 +437,7 @@ namespace QuaraRia.Views
             //ツールパスプレビュー作成で必要な工具を工具ライブラリから検索して，穴属性定義に割り当てる
             TpPreviewLogs.Add(new LogString(""));
             TpPreviewLogs.Add(new LogString("穴属性定義の割当結果から工具の検索 開始", true));
-            string toolLibFile = SettingsVM.DrateViaGVal.GCSettings.tool_library_definition;
+            string toolLibFile = SettingsVM.GCDrillGVal.GCSettings.tool_library_definition;
             string opLibFile = System.IO.Path.GetFileName(toolLibFile);
             TpPreviewLogs.Add(new LogString("工具ライブラリ：" + opLibFile, false));
             TpPreviewLogs.Add(new LogString(""));
@@ -445,10 +445,10 @@ namespace QuaraRia.Views
             //穴属性定義を変更した結果，更新された工具ライブラリ定義が存在する場合は一覧ダイアログを表示し，キャンセルされたら中断する
             if (updatedOpLibInfos.Count > 0)
             {
-                DialogUpdatedOpLibraryList dialogUpdatedOpLibrary = new DialogUpdatedOpLibraryList(updatedOpLibInfos, SettingsVM.DrateViaConfig.IsDarkMode);
+                DialogUpdatedOpLibraryList dialogUpdatedOpLibrary = new DialogUpdatedOpLibraryList(updatedOpLibInfos, SettingsVM.GCDrillConfig.IsDarkMode);
                 Window window = MainView.FindParentWindow(this);
                 dialogUpdatedOpLibrary.Owner = window;
-                DrateViaExpressCommonEvent.SetDialogCenterWindow(window, ref dialogUpdatedOpLibrary);
+                GCDrillExpressCommonEvent.SetDialogCenterWindow(window, ref dialogUpdatedOpLibrary);
                 if (dialogUpdatedOpLibrary.ShowDialog() == false)
                     return;
             }
@@ -508,10 +508,10 @@ namespace QuaraRia.Views
                 if (tpOpPreviewPage.IsLogOutput == true)
                 {
                     //充当エラー対象のオペレーションリストを表示＆CSV出力「穴属性定義ページへ戻るボタン」を残す
-                    DialogTpOpAssignErrorList dialogTpOpAssginError = new DialogTpOpAssignErrorList(errorTlAssgnList, ExecOperationVM, SettingsVM.DrateViaConfig.IsDarkMode);
+                    DialogTpOpAssignErrorList dialogTpOpAssginError = new DialogTpOpAssignErrorList(errorTlAssgnList, ExecOperationVM, SettingsVM.GCDrillConfig.IsDarkMode);
                     Window window = MainView.FindParentWindow(this);
                     dialogTpOpAssginError.Owner = window;
-                    DrateViaExpressCommonEvent.SetDialogCenterWindow(window, ref dialogTpOpAssginError);
+                    GCDrillExpressCommonEvent.SetDialogCenterWindow(window, ref dialogTpOpAssginError);
                     window.WindowState = WindowState.Minimized;
                     dialogTpOpAssginError.ShowDialog();
                     window.WindowState = WindowState.Normal;
@@ -540,7 +540,7 @@ namespace QuaraRia.Views
                             if (hlAssignVM.IsHlGrpTpCreateChecked == true)
                             {
                                 //穴グループに対してツールパスプレビュー作成に必要な工具を工具ライブラリから検索する
-                                ObservableCollection<OpToolSearch> holeTlSearchRsult = CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(SettingsVM.DrateViaGVal.GCSettings.tool_library_definition, SettingsVM, hlAssignVM);
+                                ObservableCollection<OpToolSearch> holeTlSearchRsult = CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(SettingsVM.GCDrillGVal.GCSettings.tool_library_definition, SettingsVM, hlAssignVM);
                                 if (holeTlSearchRsult.Count > 0)
                                     foreach (OpToolSearch item in holeTlSearchRsult)
                                         tlSearchResult.Add(item);
