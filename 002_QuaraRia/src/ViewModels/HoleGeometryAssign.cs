@@ -77,7 +77,7 @@ namespace QuaraRia.ViewModels
 
         internal static HoleFitFaceCLI NewHoleFitFaceCLI(int color, double rate)
         {
-            return new HoleFitFaceCLI { color = color, rate = rate };
+            return new HoleFitFaceCLI { Color = color, FitRate = rate };
         }
 
         /// <summary>Adds the faces of one step (step above 0) or of every step.</summary>
@@ -87,7 +87,7 @@ namespace QuaraRia.ViewModels
             {
                 if (step > 0 && stepAssign.Step != step) continue;
                 foreach (HoleStepFace face in stepAssign.StepFaces)
-                    fitCLI.faces.Add(face.face);
+                    fitCLI.FaceList.Add(face.face);
             }
         }
     }

@@ -2,7 +2,6 @@ using Mastercam.IO.Interop;
 using QuaraRia.Models;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace QuaraRia.ViewModels
 {
@@ -129,12 +128,30 @@ namespace QuaraRia.ViewModels
         }
 
         /// <summary>
-        /// What the host needs to add the operation: library file and operation, tool, plane and the
-        /// faces and step centres of every hole.
+        /// What the host needs to add the operation: library file, group and operation, tool, plane,
+        /// and the faces and step top centre of every hole.
         /// </summary>
         public static TpOperationAssignCLI ConvertStandardAssignToCLI(TpOperationAssign tpOpAssgn)
         {
-            TpOperationAssignCLI opCLI = new TpOperationAssignCLI();
+            TpOperationAssignCLI opCLI = new TpOperationAssignCLI
+            {
+                CycleMcamOp = tpOpAssgn.CycleMcamOp,
+                CycleMcamGp = tpOpAssgn.CycleMcamGp,
+                OpId = tpOpAssgn.OpId,
+                ToolNum = tpOpAssgn.UseTool.ToolNum,
+                ToolName = tpOpAssgn.UseTool.ToolName,
+                HolePlane = tpOpAssgn.HolePlane
+            };
+            foreach (TpOpGeometry geom in tpOpAssgn.StepGeometry)
+            {
+                opCLI.StepGeometry.Add(new TpOpGeometryCLI
+                {
+                    FaceList = new List<int>(geom.FaceList),
+                    StepTop_X = geom.StepTop_X,
+                    StepTop_Y = geom.StepTop_Y,
+                    StepTop_Z = geom.StepTop_Z
+                });
+            }
             return opCLI;
         }
     }

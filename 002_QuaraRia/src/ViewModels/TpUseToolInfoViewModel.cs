@@ -12,8 +12,6 @@ namespace QuaraRia.ViewModels
         public string ToolType { get; set; } = string.Empty;
         public int ToolTypeNum { get; set; }
         public double TlDiam { get; set; }
-        public double TipAngle { get; set; }
-        public double TlLength { get; set; }
         public bool IsAssembly { get; set; }
         public double ThreadPitch { get; set; }
         public double ThreadLead { get; set; }
@@ -30,8 +28,6 @@ namespace QuaraRia.ViewModels
             ToolType = tool.ToolType;
             ToolTypeNum = tool.ToolTypeNum;
             TlDiam = tool.TlDiam;
-            TipAngle = tool.TipAngle;
-            TlLength = tool.TlLength;
             IsAssembly = tool.IsAssembly;
             ThreadPitch = tool.ThreadPitch;
             ThreadLead = tool.ThreadLead;
@@ -45,8 +41,6 @@ namespace QuaraRia.ViewModels
             ToolType = toolCLI.ToolType ?? string.Empty;
             ToolTypeNum = toolCLI.ToolTypeNum;
             TlDiam = toolCLI.TlDiam;
-            TipAngle = toolCLI.TipAngle;
-            TlLength = toolCLI.TlLength;
             IsAssembly = toolCLI.IsAssembly;
             ThreadPitch = toolCLI.ThreadPitch;
             ThreadLead = toolCLI.ThreadLead;
