@@ -23,9 +23,16 @@ namespace QuaraRia.ViewModels
         /// 穴検索設定
         /// </summary>
         public SearchHoleSettings SearchHoleSettings { get; set; } = new SearchHoleSettings();
-
         public GCDrillExpressConfig()
         {
+        }
+
+        /// <summary>
+        /// Deep copy through JSON.
+        /// </summary>
+        public static GCDrillExpressConfig Copy(GCDrillExpressConfig src)
+        {
+            return JsonConvert.DeserializeObject<GCDrillExpressConfig>(JsonConvert.SerializeObject(src));
         }
 
         /// <summary>
