@@ -17,7 +17,7 @@ namespace QuaraRia.ViewModels
         {
         }
 
-        public OpToolAssignViewModel(OpToolAssign opTool)
+        public OpToolAssignViewModel(Models.OpToolAssign opTool)
         {
             OpId = opTool.OpId;
             CycleType = EnumConvertHelper.GetEnumDescriptionFromInt<EnumCycleType>(opTool.OpCycleType);

@@ -25,7 +25,7 @@ namespace QuaraRia.ViewModels
             if (cycle == null) return;
             CycleMcamOp = cycle.CycleMcamOp;
             CycleMcamGp = cycle.CycleMcamGp;
-            foreach (OpToolAssign opTool in cycle.OperationSteps)
+            foreach (Models.OpToolAssign opTool in cycle.OperationSteps)
                 OpToolList.Add(new OpToolAssignViewModel(opTool));
         }
     }

@@ -6,7 +6,6 @@ using System.Windows.Media.TextFormatting;
 using QuaraRia.Models;
 using System.Windows.Controls;
 using System.Linq.Expressions;
-using QuaraRia.Converter;
 
 namespace QuaraRia.Views
 {

@@ -1,4 +1,3 @@
-using GCDrillExpressAPI.Common.Common;
 using QuaraRia.ViewModels;
 using QuaraRia.Views;
 using System.Windows;
