@@ -4,6 +4,7 @@ using System.Text;
 using Mastercam.IO;
 using Mastercam.Tables;
 using QuaraRia.Models;
+using QuaraRia.ViewModels;
 
 namespace QuaraRia.ExternCppAPI
 {
@@ -68,14 +69,24 @@ namespace QuaraRia.ExternCppAPI
             GraphicsManager.Repaint();
         }
 
+        /// <summary>
+        /// Adds every operation of the list the toolpath preview saved for the open part; no
+        /// saved list adds nothing.
+        /// </summary>
         public static void CreateToolPathfromJson()
         {
-            throw new NotImplementedException();
+            TpOperationList tpOpList = new TpOperationList();
+            string jsonPath = GCDrillExpressGetFilePath.JsonTpOperationPath();
+            if (jsonPath == string.Empty || !GCDrillImportJson.ImpJsonGeneric(jsonPath, ref tpOpList) || tpOpList == null) return;
+            foreach (TpOperationAssign tpOpAssgn in tpOpList.OperationList)
+                CreateTpOperationModel.CreateToolPathHoleOperation(tpOpAssgn);
         }
 
+        /// <summary>Saves the open part with its new operations and opens it again.</summary>
         public static void OpenCreatedToolPathFile()
         {
-            throw new NotImplementedException();
+            string partFile = FileManager.CurrentFileName;
+            if (FileManager.Save()) FileManager.Open(partFile);
         }
     }
 }
