@@ -76,9 +76,10 @@ namespace QuaraRia.Models
         /// <summary>
         /// Returns true when the library file is missing, when its timestamp differs and the
         /// recorded toolpath group changed its operation count, tool type or cycle type, or when
-        /// that group is gone. A cycle with no recorded timestamp is treated as unassigned and
-        /// never reported. A differing timestamp alone with no content change returns false.
-        /// Details go to the log only when something is reported.
+        /// that group is gone. A cycle that is missing (no range holds the step diameter) or has no
+        /// recorded timestamp is treated as unassigned and never reported. A differing timestamp
+        /// alone with no content change returns false. Details go to the log only when something
+        /// is reported.
         /// </summary>
         private static bool IsUpdatedOpLibFile(string OpLibFolder, HoleGroupAssignViewModel HoleGrp, HoleStepInfoAssign HoleStep, CycleAssign cycleassgn, bool IsExistToolCycle, bool IsAddChamfCycle, ref UpdatedOpLibInfo upOpLibInfo)
         {
@@ -91,7 +92,7 @@ namespace QuaraRia.Models
             List<LogString> log = new List<LogString>();
 
             string OpLibFullPath;
-            if (cycleassgn.McamOpLastModified == null) return false;
+            if (cycleassgn == null || cycleassgn.McamOpLastModified == null) return false;
             // Plain concatenation, so op_library_folder has to end with a path separator.
             OpLibFullPath = OpLibFolder + cycleassgn.CycleMcamOp;
             if (DrillExpressSettingsModel.GetFileModifiedDateTime(OpLibFullPath) == null)
