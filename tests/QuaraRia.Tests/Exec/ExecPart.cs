@@ -62,7 +62,7 @@ namespace QuaraRia.Tests
         }
 
         /// <summary>Writes the operation library: groups of operations "name:TOOL_TYPE,..."; cycle 0.</summary>
-        public static void WriteOpLibrary(params string[] groups)
+        private static void WriteOpLibrary(params string[] groups)
         {
             var lib = new OperationLibrary { FileVersion = 2026 };
             for (int g = 0; g < groups.Length; g++)

@@ -1,0 +1,64 @@
+// From the assigned groups to the toolpath operations: tool search, tool assignment with its
+// errors, and sorting by a sort file.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace QuaraRia.Tests
+{
+    using QuaraRia.Models;
+    using QuaraRia.ViewModels;
+
+    [Collection("Host")]
+    public class ToolpathTests
+    {
+        [Fact]
+        public void SearchedToolsBecomeOperationsOrErrorsAndSortByTheSortFile()
+        {
+            DrillExpressSettingsViewModel settings = ExecPart.Settings();
+            ExecPart.OpenPart();
+            DrillExpressExecOperationsViewModel vm = ExecPart.Assign(settings);
+            // As the assignment page does: search the tool library for every checked group.
+            var results = new ObservableCollection<OpToolSearch>();
+            foreach (HoleGroupAssignViewModel group in ExecPart.Groups(vm).Where(g => g.IsHlGrpTpCreateChecked == true))
+                foreach (OpToolSearch result in CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ExecPart.ToolLibPath, settings, group))
+                    results.Add(result);
+            var logs = new List<LogString>();
+            var errors = new List<TpOpAssignError>();
+
+            bool isError = CreateTpOperationModel.SetSelectTooltoHoleGroup(settings.GCDrillGVal.GCSettings.op_library_folder, vm.HoleGrp_AssignTree,
+                results, ref logs, out TpOperationList ops, ref errors);
+
+            // The drill's own 5 mm tool is missing, so its tool-absent cycle with the 4.5 mm drill
+            // stands in; the three-step hole's tap is missing with no fallback: an error.
+            string Row(TpOperationAssign o) => $"{o.GroupId}.{o.Step} {o.CycleMcamGp}/{o.OpId} T{o.UseTool.ToolNum}{(o.IsExistTlCycle ? "" : " noTool")}";
+            Assert.Equal(new[] { "1.1 CBORE/1 T1", "1.2 DRILL6/1 T2", "1.2 DRILL6/2 T3", "2.1 DRILL45/1 T4 noTool", "5.1 CBORE/1 T1", "5.2 DRILL6/1 T2", "5.2 DRILL6/2 T3" },
+                ops.OperationList.Select(Row));
+            Assert.True(isError);
+            TpOpAssignError error = errors.Single();
+            Assert.Equal(new[] { 3, 1 }, new[] { error.HoleAssign.GroupId, error.Step });
+            Assert.Contains("工具無工程が定義されていないため", error.ErrorMessage);
+            TpOperationAssign cbore = ops.OperationList[0], drill = ops.OperationList[3];
+            Assert.Equal(ExecPart.LibPath, cbore.CycleMcamOp);
+            Assert.Equal("カウンタボア", cbore.UseTool.ToolType);
+            // Plane faces and the tip cone of a blind end are not machined.
+            Assert.Equal(new[] { "1", "4" }, cbore.StepGeometry.Select(g => string.Join(",", g.FaceList)));
+            Assert.Equal("7", string.Join(",", drill.StepGeometry.Single().FaceList));
+            Assert.Equal(new[] { 0.0, 10 }, new[] { cbore.StepGeometry[0].StepTop_Z, cbore.StepGeometry[0].StepTop_X });
+            Assert.True(ops.OperationList.All(o => o.SortedTpId < 0));
+
+            // Solid and plane first; tool types in the file's order; drills by diameter.
+            settings.PathSortVM.PathSortFilePath = TestHost.Folder + "exec.srtdef";
+            File.WriteAllText(settings.PathSortVM.PathSortFilePath, "{\"PathSortPriority\":2,\"CycleItems\":[\"ドリル/カウンタボア\"],"
+                + "\"TlTypeItems\":[\"スポットドリル\",\"ドリル\",\"カウンタボア\"],\"CriteriaDrillItems\":[{\"OrderType\":\"ToolDiam\",\"Descent\":false},"
+                + "{\"OrderType\":\"HoleDepth\",\"Descent\":true}],\"CriteriaMillItems\":[{\"OrderType\":\"ToolDiam\",\"Descent\":false}]}");
+            settings.PathSortVM.ReadSettings();
+            TpOperationList sorted = CreateTpOperationModel.SortTpOperationList(settings, ops);
+            Assert.Equal(new[] { "1.2 DRILL6/1 T2", "2.1 DRILL45/1 T4 noTool", "1.2 DRILL6/2 T3", "1.1 CBORE/1 T1", "5.2 DRILL6/1 T2", "5.2 DRILL6/2 T3", "5.1 CBORE/1 T1" },
+                sorted.OperationList.Select(Row));
+            Assert.Equal(Enumerable.Range(0, 7), sorted.OperationList.Select(o => o.SortedTpId));
+        }
+    }
+}
