@@ -22,6 +22,16 @@ namespace QuaraRia.Views
             DataContext = SettingsVM;
         }
 
+        /// <summary>
+        /// テーマ切り替え: 設定ファイルに保存し、ウィンドウとこのページに反映する
+        /// </summary>
+        private void DarkModeCheckBox_Click(object sender, RoutedEventArgs e)
+        {
+            GCDrillExportJson.ExpJsonGeneric(GCDrillExpressGetFilePath.GetConfigFailePath(), SettingsVM.GCDrillConfig);
+            GCDrillExpressCommonEvent.SwitchTheme(Window.GetWindow(this), SettingsVM.GCDrillConfig.IsDarkMode);
+            GCDrillExpressCommonEvent.SwitchTheme(this, SettingsVM.GCDrillConfig.IsDarkMode);
+        }
+
         private void AssignHoleDefinitionButton_Click(object sender, RoutedEventArgs e)
         {
             NavigationService.Navigate(new DrillExpressAssignHoleDefinitionPage(SettingsVM));
