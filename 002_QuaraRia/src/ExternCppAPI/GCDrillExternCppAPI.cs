@@ -57,14 +57,15 @@ namespace QuaraRia.ExternCppAPI
             opLibInfo.CycleTypeNum = op.CycleType;
         }
 
+        /// <summary>Sets a face's colour in the open part and marks it changed; unknown faces are skipped.</summary>
         public static void ChangeSolidFaceColor(int face, int color)
         {
-            throw new NotImplementedException();
+            FileManager.SetFaceColor(face, color);
         }
 
         public static void RebuildMcamGraphics()
         {
-            throw new NotImplementedException();
+            GraphicsManager.Repaint();
         }
 
         public static void CreateToolPathfromJson()
