@@ -93,25 +93,25 @@ namespace QuaraRia.ViewModels
 
         private bool _std_bool_para0;
         /// <summary>
-        /// ドリル先端補正
+        /// ドリル: 先端補正、タップ: ねじ切り(true)かタップ(false)
         /// </summary>
         public bool std_bool_para0 { get => _std_bool_para0; set { if (_std_bool_para0 != value) { _std_bool_para0 = value; OnPropertyChanged("std_bool_para0"); } } }
 
         private bool _std_bool_para1;
         /// <summary>
-        /// 面取り基準(true: 下穴径)
+        /// 面取り: 下穴径を基準にする(false: 仕上げ径)
         /// </summary>
         public bool std_bool_para1 { get => _std_bool_para1; set { if (_std_bool_para1 != value) { _std_bool_para1 = value; OnPropertyChanged("std_bool_para1"); } } }
 
         private int _std_int_para1;
         /// <summary>
-        /// タップの食付き形式(EnumTapLeadType)
+        /// タップのリードの求め方(EnumTapLeadType)
         /// </summary>
         public int std_int_para1 { get => _std_int_para1; set { if (_std_int_para1 != value) { _std_int_para1 = value; OnPropertyChanged("std_int_para1"); } } }
 
         private double _std_double_para1;
         /// <summary>
-        /// ねじリード
+        /// タップのリード比率
         /// </summary>
         public double std_double_para1 { get => _std_double_para1; set { if (_std_double_para1 != value) { _std_double_para1 = value; OnPropertyChanged("std_double_para1"); } } }
 

@@ -216,6 +216,8 @@ namespace QuaraRia.Views
                 // Index 0 is the basic settings tab. Its content is inline, so the frame is hidden
                 // instead of navigated.
                 SettingsFrame.Visibility = Visibility.Collapsed;
+                // 他のタブで置き換わった編集用モデルを表示する
+                this.DataContext = EditSettingsVM;
             }
             else if (tabControl.SelectedIndex == 1)
             {

@@ -108,6 +108,7 @@ namespace QuaraRia.Views
         {
             StandardSelectMessageTextBlock.Visibility = Visibility.Hidden;
             StandardDetailStackPanel.Visibility = Visibility.Visible;
+            StandardTableStyleStackPanel.Visibility = Visibility.Visible;
 
             RadioButton rb = (RadioButton)sender;
             StandardItem selectedStandardItem = rb.DataContext as StandardItem;
@@ -423,7 +424,7 @@ namespace QuaraRia.Views
                     StandardTableDataGrid.ItemContainerGenerator.ContainerFromIndex(selectedRow) as DataGridRow;
 
             var dragData = DragDrop.DoDragDrop(
-                    StandardTableDataGrid, selectedRowData, DragDropEffects.Copy);
+                    StandardTableDataGrid, StandardTableDataGrid.CurrentCell.Column.GetCellContent(selectedRowData), DragDropEffects.Copy);
         }
 
         private void SaveHoleStandardButton_Click(object sender, RoutedEventArgs e)
