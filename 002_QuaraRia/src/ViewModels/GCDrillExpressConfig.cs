@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using QuaraRia.Models;
-using System.Collections.Generic;
-using System.Windows.Media;
 
 namespace QuaraRia.ViewModels
 {
@@ -26,10 +24,11 @@ namespace QuaraRia.ViewModels
         /// </summary>
         public SearchHoleSettings SearchHoleSettings { get; set; } = new SearchHoleSettings();
         /// <summary>
-        /// ホストのカラーパレット(色番号→ブラシ)。計算で返し、保存しない
+        /// ホストのカラーパレット(色番号→SolidColorBrushのDictionary)。計算で返し、保存しない。
+        /// 型をdynamicにして、WPFのないMonoでもJSONの型調べで読み込まれないようにする
         /// </summary>
         [JsonIgnore]
-        internal Dictionary<int, SolidColorBrush> ColorPalletDictionary => DrillExpressSettingsModel.GetColorPalletDictionary();
+        internal dynamic ColorPalletDictionary => DrillExpressSettingsModel.GetColorPalletDictionary();
 
         public GCDrillExpressConfig()
         {
