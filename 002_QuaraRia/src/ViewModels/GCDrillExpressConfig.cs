@@ -23,13 +23,6 @@ namespace QuaraRia.ViewModels
         /// 穴検索設定
         /// </summary>
         public SearchHoleSettings SearchHoleSettings { get; set; } = new SearchHoleSettings();
-        /// <summary>
-        /// ホストのカラーパレット(色番号→SolidColorBrushのDictionary)。計算で返し、保存しない。
-        /// 型をdynamicにして、WPFのないMonoでもJSONの型調べで読み込まれないようにする
-        /// </summary>
-        [JsonIgnore]
-        internal dynamic ColorPalletDictionary => DrillExpressSettingsModel.GetColorPalletDictionary();
-
         public GCDrillExpressConfig()
         {
         }
