@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
 namespace QuaraRia.Tests
 {
+    using QuaraRia.Models;
     using QuaraRia.ViewModels;
 
     /// <summary>What the settings pages rest on: edit copies, dirty flags, colours, groups and standards.</summary>
@@ -167,6 +169,34 @@ namespace QuaraRia.Tests
             vm.SetHoleDefinitionStdName();
             Assert.Equal("M細目", step.step_standard);
             Assert.Equal(1, step.step_standard_id);
+        }
+    
+        [Fact]
+        public void StandardValuesComeFromTheTableRowOrTheConstant()
+        {
+            var table = new StandardItem { std_id = 1, std_name = "M", std_enum_type = EnumStdType.TAP, std_enum_style = EnumStdStyle.Table };
+            table.std_table_val.Add(new StandardValue { val_id = 1, norm = "M6", diam = 6, diam_pre_drill = 5, pitch = 1, cwidth = 0.5 });
+            table.std_table_val.Add(new StandardValue { val_id = 2, norm = "M8", diam = 8, diam_pre_drill = 6.8, pitch = 1.25, cwidth = 0.8 });
+            var fix = new StandardItem { std_id = 2, std_enum_style = EnumStdStyle.FixValue, std_const_val = 1.5 };
+            var rate = new StandardItem { std_id = 3, std_enum_style = EnumStdStyle.DiamRate, std_const_val = 0.1 };
+            var items = new List<StandardItem> { table, fix, rate };
+
+            StandardAssign byDiam = StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { DiamTop = 8 }, false, 1, items);
+            Assert.True(byDiam.IsMatchStd);
+            Assert.Equal("M8", byDiam.Norm);
+            StandardAssign byPreDrill = StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { DiamTop = 5, StepIsPredrillDiam = true }, false, 1, items);
+            Assert.Equal(6, byPreDrill.Diam);
+            Assert.Equal(1, byPreDrill.Pitch);
+            Assert.False(StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { DiamTop = 7 }, false, 1, items).IsMatchStd);
+
+            // An added chamfer takes the next larger row, or the largest one.
+            Assert.Equal(0.5, StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { FinishDiam = 5.5 }, true, 1, items).CWidth);
+            Assert.Equal(0.8, StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { FinishDiam = 20 }, true, 1, items).CWidth);
+
+            StandardAssign fixAssign = StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { DiamTop = 7 }, false, 2, items);
+            Assert.Equal("FixValue", fixAssign.StdStyle);
+            Assert.Equal(1.5, fixAssign.StdConstValue);
+            Assert.Equal(0.1, StandardAssign.GetHoleStandardValue(new HoleStepInfoAssign { DiamTop = 7 }, false, 3, items).StdConstValue);
         }
     }
 }
