@@ -52,6 +52,8 @@ namespace QuaraRia.Views
             SettingsVM.GCDrillConfig = new ViewModels.GCDrillExpressConfig(ConfigFilePath);
 
             GCDrillExpressCommonEvent.SwitchTheme(this, SettingsVM.GCDrillConfig.IsDarkMode);
+            // A window for one page (sort rules, tool change, step reference) does not create toolpaths.
+            EnterButton.Visibility = Visibility.Collapsed;
             MainFrame.Navigate(page);
         }
         #endregion
