@@ -30,17 +30,15 @@ namespace QuaraRia.Views
             GCDrillExpressCommonEvent.SwitchTheme(this, IsDarkMode);
 
             HoleAssignVM = hlAssignVM;
-            HoleGroupNominateComboBox.SelectedItem = HoleAssignVM;//　初期設定する
-
             this.DataContext = HoleAssignVM;
+            HoleGroupNominateComboBox.SelectedItem = HoleAssignVM;//　初期設定する
         }
 
         /// <summary>
         /// The common entries are found with Intersect, so matching uses the view model's Equals
         /// and GetHashCode. Aggregate without a seed throws if listHlAssignVM is empty. When
-        /// something is in common, the first group becomes DataContext and its AssignId is set to
-        /// 0. The combo then lists that group's own HoleGroupAssignableList, not the intersection.
-        /// When nothing is in common, DataContext is null.
+        /// something is in common, the combo lists the intersection and preselects the first
+        /// group's definition if it is among them. When nothing is in common, DataContext is null.
         /// </summary>
         public DialogChangeAssignHoleDefinition(List<HoleGroupAssignViewModel> listHlAssignVM, bool IsDarkMode)
         {
@@ -63,10 +61,10 @@ namespace QuaraRia.Views
             if (commonHoleAssignableList.Count > 0)
             {
                 //　候補を表示する
-                HoleAssignVM = ListHlAssignVM[0];
-                HoleAssignVM.AssignId = 0;
+                HoleAssignVM.HoleGroupAssignableList = commonHoleAssignableList;
+                this.DataContext = HoleAssignVM;
                 HoleGroupNominateComboBox.DisplayMemberPath = "HoleCommnet";
-                HoleGroupNominateComboBox.SelectedItem = HoleAssignVM;
+                HoleGroupNominateComboBox.SelectedItem = ListHlAssignVM[0];
 
             }
             else

@@ -34,8 +34,8 @@ namespace QuaraRia.Views
 
             PlaneAssignVM = plAssignVM;
 
-            ToolPlaneListComboBox.SelectedItem = plAssignVM.ToolPlaneAssignableList.FirstOrDefault(TlPln => TlPln.holeplane == plAssignVM.PlaneId);
             this.DataContext = PlaneAssignVM;
+            ToolPlaneListComboBox.SelectedItem = plAssignVM.ToolPlaneAssignableList.FirstOrDefault(TlPln => TlPln.holeplane == plAssignVM.PlaneId);
         }
 
         public DialogChangeAssignToolPlane(HoleGroupAssignViewModel hlAssignVM, bool IsDarkMode)
@@ -45,8 +45,8 @@ namespace QuaraRia.Views
 
             HoleAssignVM = hlAssignVM;
 
-            ToolPlaneListComboBox.SelectedItem = hlAssignVM.ToolPlaneAssignableList.FirstOrDefault(TlPln => TlPln.holeplane == hlAssignVM.HolePlane);
             this.DataContext = HoleAssignVM;
+            ToolPlaneListComboBox.SelectedItem = hlAssignVM.ToolPlaneAssignableList.FirstOrDefault(TlPln => TlPln.holeplane == hlAssignVM.HolePlane);
         }
 
         /// <summary>
@@ -72,8 +72,8 @@ namespace QuaraRia.Views
                     (prevList, nextList) => prevList.Intersect(nextList).ToList());
             PlaneAssignVM.ToolPlaneAssignableList = commonToolPlaneList;
 
-            ToolPlaneListComboBox.SelectedItem = commonToolPlaneList.FirstOrDefault(TlPln => TlPln.holeplane == commonToolPlaneList[0].holeplane);
             this.DataContext = PlaneAssignVM;
+            ToolPlaneListComboBox.SelectedItem = commonToolPlaneList.FirstOrDefault(TlPln => TlPln.holeplane == commonToolPlaneList[0].holeplane);
         }
 
         /// <summary>
