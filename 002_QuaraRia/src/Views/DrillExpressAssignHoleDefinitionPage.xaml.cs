@@ -452,16 +452,15 @@ namespace QuaraRia.Views
                 if (dialogUpdatedOpLibrary.ShowDialog() == false)
                     return;
             }
-            // The overlay is shown and both counters are reset before the search starts, so a
-            // second run begins from zero.
-            TpToolSearchBorder.Visibility = Visibility.Visible;
+            // Both counters are reset before the search starts, so a second run begins from zero.
             TpToolSearchBorder.DataContext = ExecOperationVM;
             ExecOperationVM.CurrGrpCount = 0;
             ExecOperationVM.ProgressValue = 0;
             // With no hole groups the search is skipped, which also keeps HoleGrpCount from being
-            // used as a divisor; the overlay remains visible and no navigation takes place.
+            // used as a divisor; the overlay is not shown and no navigation takes place.
             if (ExecOperationVM.HoleGrpCount > 0)
             {
+                TpToolSearchBorder.Visibility = Visibility.Visible;
                 tlSearchResult = new ObservableCollection<OpToolSearch>();
                 await TpPreviewCreateProgress();
             }
@@ -642,24 +641,17 @@ namespace QuaraRia.Views
                     HoleGroupAssignPlaneViewModel pnlAssignVM = ((FrameworkElement)expander.Header).DataContext as HoleGroupAssignPlaneViewModel;
                     bool? isPlnTpCreateChecked = UpdateTpCreateCheckBox(pnlAssignVM.PlaneHoleList, nameof(HoleGroupAssignViewModel.IsHlGrpTpCreateChecked));
                     pnlAssignVM.IsPlnTpCreateChecked = isPlnTpCreateChecked;
-                    // The state climbs to the next level only when the result is mixed (null); a
-                    // fully off or fully on result stops at this level.
-                    if (isPlnTpCreateChecked == null)
-                    {
-                        //子要素の状態によって親の要素を更新（ExpanderにExpanderをネスト）
-                        Expander sldExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(expander);
-                        TpCreateCheckBox_CheckChanged(sldExpander);
-                    }
+                    // The state always climbs to the next level, as on check.
+                    //子要素の状態によって親の要素を更新（ExpanderにExpanderをネスト）
+                    Expander sldExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(expander);
+                    TpCreateCheckBox_CheckChanged(sldExpander);
                     break;
                 case "HlGrpLevelExpander":
                     HoleGroupAssignViewModel holeGeometryAssignVM = ((FrameworkElement)expander.Header).DataContext as HoleGroupAssignViewModel;
                     bool? isHlGrpTpCreateChecked = UpdateTpCreateCheckBox(holeGeometryAssignVM.HoleGeometries, nameof(HoleGeometryAssign.IsHlGeoTpCreateChecked));
                     holeGeometryAssignVM.IsHlGrpTpCreateChecked = isHlGrpTpCreateChecked;
-                    if (isHlGrpTpCreateChecked == null)
-                    {
-                        Expander pnlExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(expander);
-                        TpCreateCheckBox_CheckChanged(pnlExpander);
-                    }
+                    Expander pnlExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(expander);
+                    TpCreateCheckBox_CheckChanged(pnlExpander);
                     break;
                 default:
                     break;
