@@ -331,7 +331,11 @@ namespace QuaraRia.Models
                         && tlSearchRslt.Step == OpTlRslt.Step)
                     {
                         IsFound = true;
-                        if (OpTlRslt.IsAddChamfCycle == false)
+                        if (OpTlRslt.IsAddChamfCycle == false && OpTlRslt.IsExistTlCycle == true)
+                        {
+                            tlSearchRslt.StepCycleExistToolResult = OpTlRslt;
+                        }
+                        else if (OpTlRslt.IsAddChamfCycle == false)
                         {
                             tlSearchRslt.StepCycleNoExistToolResult = OpTlRslt;
                         }
@@ -606,6 +610,7 @@ namespace QuaraRia.Models
 
                                 if (HoleStep.StepAddChamf == true)
                                 {
+                                    IsMoveToNoExistTool = false;
                                     message = "穴段定義:" + GetOpToolAssignMessage(HlGrpAssgn, ToolSearch.AddChamferExistToolResult, ref strCycle);
                                     if (listToolAssign.Count > 0){
                                         listToolAssign.Add("");
@@ -866,10 +871,9 @@ namespace QuaraRia.Models
         public class GroupStepToolSearchResult
         {
             /// <summary>
-            /// Seeds the merged record from the first result for this group and step. A non-chamfer
-            /// result goes into the tool-present step slot and a chamfer result into the
-            /// tool-present chamfer slot, whatever its tool flag. Slots not filled stay as empty
-            /// OpToolSearch objects, so CycleToolList.Count reads 0.
+            /// Seeds the merged record from the first result for this group and step, in the slot
+            /// its chamfer and tool flags name. Slots not filled stay as empty OpToolSearch
+            /// objects, so CycleToolList.Count reads 0.
             /// </summary>
             public GroupStepToolSearchResult(OpToolSearch OpTlRslt)
             {
@@ -883,11 +887,13 @@ namespace QuaraRia.Models
 
                 if (OpTlRslt.IsAddChamfCycle == false)
                 {
-                    this.StepCycleExistToolResult = OpTlRslt;
+                    if (OpTlRslt.IsExistTlCycle) this.StepCycleExistToolResult = OpTlRslt;
+                    else this.StepCycleNoExistToolResult = OpTlRslt;
                 }
                 else if (OpTlRslt.IsAddChamfCycle == true)
                 {
-                    this.AddChamferExistToolResult = OpTlRslt;
+                    if (OpTlRslt.IsExistTlCycle) this.AddChamferExistToolResult = OpTlRslt;
+                    else this.AddChamferNoExistToolResult = OpTlRslt;
                 }
             }
 
@@ -1137,9 +1143,8 @@ namespace QuaraRia.Models
         }
         /// <summary>
         /// Chains OrderBy/ThenBy in the order the criteria were added. LINQ ordering is stable, so
-        /// items that tie on every key keep their incoming order. With no criteria,
-        /// orderedCollection stays null and that null is returned, so every caller needs at least
-        /// one sort order.
+        /// items that tie on every key keep their incoming order. With no criteria the incoming
+        /// order is kept as it is.
         /// </summary>
         private static IOrderedEnumerable<T> ApplySortingCriteria<T>(
             IEnumerable<T> source,
@@ -1163,7 +1168,7 @@ namespace QuaraRia.Models
                 }
             }
 
-            return orderedCollection;
+            return orderedCollection ?? source.OrderBy(item => 0);
         }
         #endregion
 

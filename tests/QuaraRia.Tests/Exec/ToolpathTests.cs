@@ -60,5 +60,43 @@ namespace QuaraRia.Tests
                 sorted.OperationList.Select(Row));
             Assert.Equal(Enumerable.Range(0, 7), sorted.OperationList.Select(o => o.SortedTpId));
         }
+
+        [Fact]
+        public void ToolAbsentOnlyStepIsFiledAsToolAbsentAndItsChamferGetsItsOwnError()
+        {
+            // The drill keeps only its tool-absent cycle; its tool-present one (5 mm drill, missing)
+            // becomes the added chamfer's only cycle.
+            DrillExpressSettingsViewModel settings = ExecPart.Settings();
+            DefineStep step = settings.GCDrillGVal.GCSettings.HoleDefinition[2].hole_step[0];
+            step.step_add_chamf = true;
+            step.add_chamfer_cycle.feature_range.Add(new DefineRange { exist_tool_cycle = step.step_feature.feature_range[0].exist_tool_cycle });
+            step.step_feature.feature_range[0].exist_tool_cycle = new DefineCycle();
+            ExecPart.OpenPart();
+            DrillExpressExecOperationsViewModel vm = ExecPart.Assign(settings);
+            HoleGroupAssignViewModel drill = ExecPart.Groups(vm)[1];
+            var logs = new List<LogString>();
+            var errors = new List<TpOpAssignError>();
+
+            CreateTpOperationModel.SetSelectTooltoHoleGroup(TestHost.Folder, vm.HoleGrp_AssignTree,
+                CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ExecPart.ToolLibPath, settings, drill), ref logs, out TpOperationList ops, ref errors);
+
+            TpOperationAssign op = ops.OperationList.Single();
+            Assert.Equal("DRILL45 False", op.CycleMcamGp + " " + op.IsExistTlCycle);
+            Assert.EndsWith("エラー:工具無工程が定義されていないため、ツールパスが作成されません", errors.Single().ErrorMessage);
+        }
+
+        [Fact]
+        public void SortingWithoutKeysForAPassKeepsThatPasssOrder()
+        {
+            var settings = new DrillExpressSettingsViewModel();
+            var list = new TpOperationList();
+            foreach (int solid in new[] { 2, 1, 2 })
+                list.OperationList.Add(new TpOperationAssign { OpId = list.OperationList.Count, SldTag = solid });
+
+            settings.PathSortVM.PathSortPriority = SettingPathSortViewModel.PathSortPriorityType.PsPriority2;
+            Assert.Equal(new[] { 1, 0, 2 }, CreateTpOperationModel.SortTpOperationList(settings, list).OperationList.Select(o => o.OpId));
+            settings.PathSortVM.PathSortPriority = 0;
+            Assert.Equal(new[] { 0, 1, 2 }, CreateTpOperationModel.SortTpOperationList(settings, list).OperationList.Select(o => o.OpId));
+        }
     }
 }
