@@ -164,7 +164,7 @@ public partial class SettingHoleDefineEditList : Page
                   // A candidate is kept only if no collected definition matches it on step count,
                   // colour and the cone flags of the steps compared. The first match ends the
                   // search.
-                  while (index2 < defineHole.HoleStepCount - 1)
+                  while (index2 < defineHole.HoleStepCount)
                   {
                     if (unDefine.hole_color == defineHole.hole_color)
                     {
@@ -510,8 +510,8 @@ public partial class SettingHoleDefineEditList : Page
     bool opLibUpdate = false;
     Logger logger = new Logger();
     logger.Log(new LogString("Opライブラリの更新を確認", true));
-    // The update check runs against a copy of the definition model passed by reference.
-    SettingHoleDefinitionViewModel definitionVM = new SettingHoleDefinitionViewModel(this.EditSettingsVM.HoleDefinitionVM);
+    // The update check marks the edited definition model itself, so the list shows the results.
+    SettingHoleDefinitionViewModel definitionVM = this.EditSettingsVM.HoleDefinitionVM;
     opLibUpdate = DrillExpressSettingsModel.CheckOpLibraryUpdated(this.EditSettingsVM.GCDrillGVal.GCSettings.op_library_folder, ref definitionVM);
     this.EditSettingsVM.HoleDefinitionVM.SortHoleDefinition();
     if (opLibUpdate)

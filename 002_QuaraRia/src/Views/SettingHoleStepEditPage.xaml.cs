@@ -849,12 +849,15 @@ namespace QuaraRia.Views
                 // 削除前に後ろにくる直径範囲の最大値に削除する直径範囲の最大値で上書きする
                 foreach (var range in defineRangeList)
                 {
-                    // The range before the removed one takes over its maximum, so the remaining
-                    // ranges still cover the same diameters with no gap.
+                    // The range before the removed one takes over its maximum (the next one its
+                    // minimum when the first is removed), so the remaining ranges still cover the
+                    // same diameters with no gap.
                     if (range.range_id == RemoveRange.range_id - 1)
                     {
                         range.range_max_diam = RemoveRange.range_max_diam;
                     }
+                    if (RemoveRange.range_id == 1 && range.range_id == 2)
+                        range.range_min_diam = RemoveRange.range_min_diam;
                     if (range.range_id == RemoveRange.range_id)
                     {
                         tmpRange = range;
