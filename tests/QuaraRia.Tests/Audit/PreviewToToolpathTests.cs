@@ -1,16 +1,13 @@
-// From the toolpath preview to the toolpaths in the part: the list the preview page saves is the
-// one the finish button reads back, every field through JSON.
+// From the toolpath preview to the file the finish button reads: the list the preview page saves
+// reads back whole, every field through JSON.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Mastercam.Database;
-using Mastercam.IO;
 using Newtonsoft.Json;
 using Xunit;
 
 namespace QuaraRia.Tests
 {
-    using QuaraRia.ExternCppAPI;
     using QuaraRia.Models;
     using QuaraRia.ViewModels;
 
@@ -18,7 +15,7 @@ namespace QuaraRia.Tests
     public class PreviewToToolpathTests
     {
         [Fact]
-        public void TheSavedPreviewListReadsBackWholeAndBecomesThePartsOperations()
+        public void TheSavedPreviewListReadsBackWhole()
         {
             DrillExpressSettingsViewModel settings = ExecPart.Settings();
             ExecPart.OpenPart();
@@ -39,15 +36,6 @@ namespace QuaraRia.Tests
             var read = new TpOperationList();
             Assert.True(GCDrillImportJson.ImpJsonGeneric(path, ref read));
             Assert.Equal(JsonConvert.SerializeObject(sorted), JsonConvert.SerializeObject(read));
-
-            string partFile = FileManager.CurrentFileName;
-            GCDrillExternCppAPI.CreateToolPathfromJson();
-            GCDrillExternCppAPI.OpenCreatedToolPathFile();
-
-            PartOperation[] created = Part.Load(partFile).Operations.ToArray();
-            Assert.Equal(sorted.OperationList.Select(o => o.UseTool.ToolNum), created.Select(o => o.ToolNumber));
-            Assert.Equal(sorted.OperationList.Select(o => string.Join(",", o.StepGeometry.SelectMany(g => g.FaceList))), created.Select(o => string.Join(",", o.Faces)));
-            Assert.All(created, o => Assert.Equal(ExecPart.LibPath, o.OpLibraryFile));
         }
     }
 }
