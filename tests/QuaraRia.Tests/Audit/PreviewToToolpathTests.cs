@@ -20,10 +20,7 @@ namespace QuaraRia.Tests
             DrillExpressSettingsViewModel settings = ExecPart.Settings();
             ExecPart.OpenPart();
             DrillExpressExecOperationsViewModel vm = ExecPart.Assign(settings);
-            var results = new ObservableCollection<OpToolSearch>();
-            foreach (HoleGroupAssignViewModel group in ExecPart.Groups(vm).Where(g => g.IsHlGrpTpCreateChecked == true))
-                foreach (OpToolSearch result in CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ExecPart.ToolLibPath, settings, group))
-                    results.Add(result);
+            ObservableCollection<OpToolSearch> results = ExecPart.SearchTools(settings, vm);
             var logs = new List<LogString>();
             var errors = new List<TpOpAssignError>();
             CreateTpOperationModel.SetSelectTooltoHoleGroup(settings.GCDrillGVal.GCSettings.op_library_folder, vm.HoleGrp_AssignTree, results, ref logs, out TpOperationList ops, ref errors);

@@ -1,6 +1,7 @@
 // A part for the assignment and toolpath jobs: four hole groups on one solid, the hole
 // definitions that meet them, and the operation and tool libraries they use.
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using Mastercam.Database;
@@ -138,6 +139,16 @@ namespace QuaraRia.Tests
             HoleAssignOperationModel.AssignOperationModel(settings, groups, planes, ref execVM);
             execVM.SortHoleGroupAssign();
             return execVM;
+        }
+
+        /// <summary>As the assignment page does: searches the tool library for every checked group.</summary>
+        public static ObservableCollection<OpToolSearch> SearchTools(DrillExpressSettingsViewModel settings, DrillExpressExecOperationsViewModel execVM)
+        {
+            var results = new ObservableCollection<OpToolSearch>();
+            foreach (HoleGroupAssignViewModel group in Groups(execVM).Where(g => g.IsHlGrpTpCreateChecked == true))
+                foreach (OpToolSearch result in CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ToolLibPath, settings, group))
+                    results.Add(result);
+            return results;
         }
 
         public static HoleGroupAssignViewModel[] Groups(DrillExpressExecOperationsViewModel execVM) =>

@@ -20,11 +20,7 @@ namespace QuaraRia.Tests
             DrillExpressSettingsViewModel settings = ExecPart.Settings();
             ExecPart.OpenPart();
             DrillExpressExecOperationsViewModel vm = ExecPart.Assign(settings);
-            // As the assignment page does: search the tool library for every checked group.
-            var results = new ObservableCollection<OpToolSearch>();
-            foreach (HoleGroupAssignViewModel group in ExecPart.Groups(vm).Where(g => g.IsHlGrpTpCreateChecked == true))
-                foreach (OpToolSearch result in CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ExecPart.ToolLibPath, settings, group))
-                    results.Add(result);
+            ObservableCollection<OpToolSearch> results = ExecPart.SearchTools(settings, vm);
             var logs = new List<LogString>();
             var errors = new List<TpOpAssignError>();
 
