@@ -13,9 +13,12 @@ namespace QuaraRia.ViewModels
         extension(GCDrillExpressConfig config)
         {
             /// <summary>
-            /// ホストのカラーパレット(色番号→ブラシ)
+            /// ホストのカラーパレット(色番号→ブラシ)。一度作ったものを使う
             /// </summary>
-            internal Dictionary<int, SolidColorBrush> ColorPalletDictionary => DrillExpressSettingsModel.GetColorPalletDictionary();
+            internal Dictionary<int, SolidColorBrush> ColorPalletDictionary =>
+                DrillExpressSettingsModel.ColorPalletDictionary.Count > 0
+                    ? DrillExpressSettingsModel.ColorPalletDictionary
+                    : DrillExpressSettingsModel.GetColorPalletDictionary();
         }
     }
 }
