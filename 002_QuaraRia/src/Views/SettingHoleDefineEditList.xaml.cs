@@ -26,6 +26,7 @@ public partial class SettingHoleDefineEditList : Page
   public SettingHoleDefineEditList(DrillExpressSettingsViewModel deSettingsVM)
   {
     this.InitializeComponent();
+    this.SortHoleDefinitionComboBox.SelectionChanged += new SelectionChangedEventHandler(this.SortHoleDefinitionComboBox_SelectionChanged);
     // Reset on the incoming model before both copies are taken, so both start in registration
     // order to match the combo box default (index 0).
     deSettingsVM.HoleDefinitionVM.HoleGroupSortMode = 0;
