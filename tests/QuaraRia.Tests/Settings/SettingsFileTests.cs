@@ -67,6 +67,12 @@ namespace QuaraRia.Tests
             Assert.Equal(2, hldef.HoleDefinition.Count);
             Assert.All(hldef.HoleDefinition, h => Assert.Contains(hldef.HoleDefGroup, g => g.hole_group_name == h.hole_def_group));
             Assert.All(hldef.HoleDefinition.SelectMany(h => h.hole_step), s => Assert.Contains(hldef.HoleStandardItems, i => i.std_id == s.step_standard_id && i.std_type == s.step_standard_type));
+            // The file pickers of the basic settings and the step editor open in the folders these name.
+            foreach (string path in new[] { hldef.machine_definition, hldef.tool_library_definition, hldef.op_library_folder })
+            {
+                Assert.NotEmpty(path);
+                Path.GetDirectoryName(path);
+            }
 
             // The sort passes look every entry up by its description, which throws on an unknown one.
             var sort = new SettingPathSortViewModel { PathSortFilePath = ShippedFile("DefaultSortDefinition.srtdef") };
