@@ -70,8 +70,8 @@ namespace QuaraRia.ExternCppAPI
         }
 
         /// <summary>
-        /// Adds every operation of the list the toolpath preview saved for the open part; no
-        /// saved list adds nothing.
+        /// Adds every operation of the list the toolpath preview saved for the open part, then
+        /// deletes the list so that it is added once; no saved list adds nothing.
         /// </summary>
         public static void CreateToolPathfromJson()
         {
@@ -80,6 +80,7 @@ namespace QuaraRia.ExternCppAPI
             if (jsonPath == string.Empty || !GCDrillImportJson.ImpJsonGeneric(jsonPath, ref tpOpList) || tpOpList == null) return;
             foreach (TpOperationAssign tpOpAssgn in tpOpList.OperationList)
                 CreateTpOperationModel.CreateToolPathHoleOperation(tpOpAssgn);
+            File.Delete(jsonPath);
         }
 
         /// <summary>Saves the open part with its new operations and opens it again.</summary>

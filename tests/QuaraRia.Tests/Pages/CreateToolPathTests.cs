@@ -57,6 +57,11 @@ namespace QuaraRia.Tests
             Assert.Equal(new[] { 12, 11 }, ops.SelectMany(o => o.Faces));
             Assert.Equal(new[] { 20.0, 10 }, ops.SelectMany(o => o.Points).Select(p => p.X));
             Assert.All(ops, o => Assert.Equal(3, o.PlaneId));
+
+            // A second finish without a new preview adds nothing.
+            GCDrillExternCppAPI.CreateToolPathfromJson();
+            GCDrillExternCppAPI.OpenCreatedToolPathFile();
+            Assert.Equal(2, Part.Load(partFile).Operations.Count);
         }
 
         [Fact]
