@@ -23,8 +23,6 @@ internal partial class Module1
 
 	internal static unsafe void ReleaseFileParserError(boost.property_tree.file_parser_error* error) { }
 
-	internal static unsafe void DestroyIterator(boost.property_tree.fw.iterator* iterator) { }
-
 	internal static unsafe std.gh* GetIteratorValue(boost.property_tree.fw.iterator* iterator) => iterator->_Base.m_iterator;
 
 	// Identities and same-address casts.

@@ -894,7 +894,6 @@ internal partial class Module1
 
 	internal static unsafe boost.property_tree.fw.iterator* GetPropertyTreeIterator(boost.iterators.detail.gg* iterator)
 	{
-		DestroyIterator(CastIteratorBaseAlt(iterator));
 		boost.property_tree.fw.iterator* result;
 
 		result = CastIteratorBaseAlt(iterator);
