@@ -223,8 +223,8 @@ namespace QuaraRia.Models
                 //Opリブラリパスを追加したツールパス割当を作成する
                 OpToolAssign tpasgn = new OpToolAssign(tltmp);
                 // Joining the folder and the relative path can double the separator, so a doubled
-                // backslash is collapsed to one.
-                tpasgn.CycleMcamOp = (OpDirectry + tltmp.CycleMcamOp).Replace("\\\\", "\\");
+                // backslash is collapsed to one, except the leading one of a network path.
+                tpasgn.CycleMcamOp = System.Text.RegularExpressions.Regex.Replace(OpDirectry + tltmp.CycleMcamOp, @"(?<=.)\\\\", @"\");
 
                 tlsrchgr.CycleToolList.Add(tpasgn);
             }
@@ -626,7 +626,6 @@ namespace QuaraRia.Models
                                         if (ToolSearch.AddChamferExistToolResult.CycleToolList.Count > 0)
                                         {
                                             condStr = "工具有工程の工具確認 -> ";
-                                            listMessages.Add(new LogString(message, false));
                                             foreach (OpToolAssign stp in ToolSearch.AddChamferExistToolResult.CycleToolList)
                                             {
                                                 if (stp.OtherTools.Count == 0)

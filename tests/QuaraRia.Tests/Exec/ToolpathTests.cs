@@ -55,6 +55,11 @@ namespace QuaraRia.Tests
             Assert.Equal(new[] { "1.2 DRILL6/1 T2", "2.1 DRILL45/1 T4 noTool", "1.2 DRILL6/2 T3", "1.1 CBORE/1 T1", "5.2 DRILL6/1 T2", "5.2 DRILL6/2 T3", "5.1 CBORE/1 T1" },
                 sorted.OperationList.Select(Row));
             Assert.Equal(Enumerable.Range(0, 7), sorted.OperationList.Select(o => o.SortedTpId));
+
+            // An operation-library folder on a network share keeps its leading double backslash.
+            settings.GCDrillGVal.GCSettings.op_library_folder = @"\\server\ops\";
+            Assert.Equal(@"\\server\ops\exec.mcam", CreateTpOperationModel.SearchOpToolfromToolLibraryEachHoleGroup(ExecPart.ToolLibPath, settings,
+                ExecPart.Groups(vm)[0])[0].CycleToolList[0].CycleMcamOp);
         }
 
         [Fact]
