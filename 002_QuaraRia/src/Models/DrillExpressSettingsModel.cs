@@ -185,16 +185,15 @@ namespace QuaraRia.Models
             string settingPath = System.IO.Path.GetDirectoryName(SettingsVM.GCDrillGVal.SettingFilePath);
             saveFileDialog.InitialDirectory = settingPath;
             saveFileDialog.FileName = fileName + "_Copy.hldef";
-            // The dialog has already asked about overwriting, so File.Copy is allowed to overwrite
-            // below.
+            // The dialog has already asked about overwriting, so the write below overwrites.
             saveFileDialog.OverwritePrompt = true;
 
             bool? flg = saveFileDialog.ShowDialog();
             if (flg != true) { return; }
             string newFileName = saveFileDialog.FileName;
-            File.Copy(SettingsVM.GCDrillGVal.SettingFilePath, newFileName, true);
-            // The copy is reloaded from disk, so later edits go to the new file and not to the
-            // source.
+            // The copy takes the settings as edited, unsaved ones included, and is reloaded from
+            // disk, so later edits go to the new file and not to the source.
+            SettingsVM.GCDrillGVal.GCSettings.WriteSettings(newFileName);
             SettingsVM.GCDrillGVal = new GCDrillGlobalValues(newFileName);
             SettingsVM.GCDrillConfig.HoleDefinition = newFileName;
             SettingsVM.TopPageVM.HoleDefFile = newFileName;

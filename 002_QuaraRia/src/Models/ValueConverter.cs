@@ -150,8 +150,9 @@ namespace QuaraRia.Models
 		public object ConvertBack( object value, Type targetType, object parameter, System.Globalization.CultureInfo culture )
 		{
 			var strParam = parameter as string;
-			// An unboxing cast: a null or non-bool value throws here.
-			if( strParam != null && (bool)value )
+			// An unboxing cast: a null or non-bool value throws here. False means the value
+			// matches the parameter, as Convert reads it.
+			if( strParam != null && !(bool)value )
 			{
 				return strParam;
 			}
@@ -189,8 +190,8 @@ namespace QuaraRia.Models
 	{
 		public object Convert( object value, Type targetType, object parameter, System.Globalization.CultureInfo culture )
 		{
-			// A non-string value throws; text with no known key shows as empty.
-			string toolText = (string)value;
+			// A non-string value throws; null or text with no known key shows as empty.
+			string toolText = (string)value ?? "";
 			string convToolSelect = "";
 			// MAX_DIAM= is checked first because it also contains DIAM=.
 			if( toolText.IndexOf("MAX_DIAM=") > -1 )

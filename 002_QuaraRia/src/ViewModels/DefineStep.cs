@@ -180,6 +180,7 @@ namespace QuaraRia.ViewModels
                 if (_step_standard != value)
                 {
                     _step_standard = value;
+                    OnPropertyChanged("step_standard");
                 }
             }
         }
