@@ -116,8 +116,8 @@ namespace QuaraRia.Views
                     OpToolSelectVM.VisCoeffToolDiam = Visibility.Collapsed;
 
                     // Stripping the name and markers leaves only the number, e.g.
-                    // "MAXDIAM=%step.diam%*0.8" gives "0.8".
-                    var tmptool = tlseltype.Replace(val.ToString(), "");
+                    // "MAXDIAM=%step.diam%*0.8" gives "0.8". The name is matched in any letter case.
+                    var tmptool = System.Text.RegularExpressions.Regex.Replace(tlseltype, val.ToString(), "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     if (tmptool == "") tmptool = "0";
                     tmptool = tmptool.Replace("%step.diam%", "");
                     tmptool = tmptool.Replace("*", "");

@@ -223,9 +223,9 @@ namespace QuaraRia.Views
         {
             ComboBox cbCompareHoleGroup = (ComboBox)sender;
             HoleGroupAssignViewModel selectedAssignPattern = (HoleGroupAssignViewModel)cbCompareHoleGroup.SelectedItem;
-            // Edit stays disabled while the chosen pattern is the current assignment. SelectedItem
-            // can be null when the selection is cleared.
-            if (selectedAssignPattern.AssignId == HoleAssignVM.AssignId)
+            // Edit stays disabled while the chosen pattern is the current assignment, or while
+            // nothing is selected (SelectedItem is null when the selection is cleared).
+            if (selectedAssignPattern == null || selectedAssignPattern.AssignId == HoleAssignVM.AssignId)
             {
                 HoleGroupAssignEditButton.IsEnabled = false;
             }

@@ -213,6 +213,7 @@ namespace QuaraRia.Views
             List<LogString> LogList = new List<LogString>();
             string SrcDir = EditSettingsVM.SettingMigrationVM.SourceDirectry;
             string DstDir = EditSettingsVM.SettingMigrationVM.DestinationDirectry;
+            bool isCompleted = false;
             try
             {
                 // Both searches are recursive, so files in subfolders are backed up with their
@@ -269,7 +270,7 @@ namespace QuaraRia.Views
                 else
                 {
                     // 相対パスを計算し、バックアップ先のパスを作成
-                    relativePath = System.IO.Path.GetFullPath(SrcDir).TrimStart(System.IO.Path.GetPathRoot(SrcDir).ToCharArray());
+                    relativePath = System.IO.Path.GetFullPath(SrcDir).Substring(System.IO.Path.GetPathRoot(SrcDir).Length);
                     destSettingsPath = System.IO.Path.Combine(backupFolder, relativePath);
                 }
 
@@ -348,15 +349,20 @@ namespace QuaraRia.Views
                         File.Copy(sortFile, destPath, true);
                     }
                 }
+                isCompleted = true;
             }
             catch (Exception ex)
             {
-                // Any failure only goes to the console; the completion dialog and log below still
-                // run.
+                // A failure is shown and logged, and the backup is not reported as complete.
                 Console.WriteLine("エラーが発生しました: " + ex.Message);
+                LogList.Add(new LogString("設定ファイルのバックアップを中断: " + ex.Message, true));
+                GCDrillExpressCommonEvent.ErrorMessageDialogShow<DrillExpressMigrationPage>(this, "設定ファイルバックアップ", "バックアップ中にエラーが発生しました\nバックアップ処理を中断します", EditSettingsVM.GCDrillConfig.IsDarkMode, true);
             }
-            GCDrillExpressCommonEvent.SaveCompletedDialogShow<DrillExpressMigrationPage>(this, "設定ファイルのバックアップが完了しました", EditSettingsVM.GCDrillConfig.IsDarkMode);
-            LogList.Add(new LogString("設定ファイルのバックアップが完了", true));
+            if (isCompleted)
+            {
+                GCDrillExpressCommonEvent.SaveCompletedDialogShow<DrillExpressMigrationPage>(this, "設定ファイルのバックアップが完了しました", EditSettingsVM.GCDrillConfig.IsDarkMode);
+                LogList.Add(new LogString("設定ファイルのバックアップが完了", true));
+            }
             LogList.Add(new LogString("", false));
             logger.LogList(LogList);
         }
@@ -370,6 +376,7 @@ namespace QuaraRia.Views
 
             string SrcDir = EditSettingsVM.SettingMigrationVM.SourceDirectry;
             string DstDir = EditSettingsVM.SettingMigrationVM.DestinationDirectry;
+            bool isCompleted = false;
 
             try
             {
@@ -506,10 +513,14 @@ namespace QuaraRia.Views
                 {
                     GCDrillExpressCommonEvent.ErrorMessageDialogShow<DrillExpressMigrationPage>(this, "設定ファイル移行", "移行処理の一部にエラーログが出力されました", EditSettingsVM.GCDrillConfig.IsDarkMode, true);
                 }
+                isCompleted = true;
             }
             catch (Exception ex)
             {
+                // A failure is shown and logged, and the migration is not reported as complete.
                 Console.WriteLine("エラーが発生しました: " + ex.Message);
+                logger.Log(new LogString("設定ファイルの移行を中断: " + ex.Message, true));
+                GCDrillExpressCommonEvent.ErrorMessageDialogShow<DrillExpressMigrationPage>(this, "設定ファイル移行", "移行中にエラーが発生しました\nファイル移行処理を中断します", EditSettingsVM.GCDrillConfig.IsDarkMode, true);
             }
 
             // 設定ファイルを読み直す
@@ -520,6 +531,7 @@ namespace QuaraRia.Views
             // Cleared so the top page does not prompt to save settings that were just reloaded
             // from disk.
             EditSettingsVM.TopPageVM.IsDirty = false;
+            if (!isCompleted) return;
             GCDrillExpressCommonEvent.SaveCompletedDialogShow<DrillExpressMigrationPage>(this, "設定ファイルを移行しました", EditSettingsVM.GCDrillConfig.IsDarkMode);
             logger.Log(new LogString("設定ファイルの移行が完了", true));
         }

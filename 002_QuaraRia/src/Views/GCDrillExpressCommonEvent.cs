@@ -101,7 +101,7 @@ namespace QuaraRia.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public void NumericDoubleText_PreviewTextInput(object sender, TextCompositionEventArgs e) => e.Handled = !new Regex(@"^[0-9]*(\.[0-9]*)?$").IsMatch(e.Text);
+        public void NumericDoubleText_PreviewTextInput(object sender, TextCompositionEventArgs e) => e.Handled = !new Regex(@"^[0-9]*(\.[0-9]*)?$").IsMatch(((TextBox)sender).Text.Remove(((TextBox)sender).SelectionStart, ((TextBox)sender).SelectionLength).Insert(((TextBox)sender).SelectionStart, e.Text));
 
         /// <summary>
         /// ペースト入力禁止
@@ -189,10 +189,9 @@ namespace QuaraRia.Views
             }
             else if (e.Key == Key.V && (e.KeyboardDevice.Modifiers == ModifierKeys.Control))
             {
-                // Replaces the current selection with clipboard text, or inserts at the caret when
-                // nothing is selected. This runs before the numeric-only filters, because those
-                // only see typed text or the Paste command.
-                textBox.SelectedText = Clipboard.GetText();
+                // Pastes through the Paste command, so read-only, the maximum length and the
+                // numeric boxes' paste block hold as for the built-in Ctrl+V.
+                ApplicationCommands.Paste.Execute(null, textBox);
                 e.Handled = true;
             }
         }
@@ -434,11 +433,12 @@ namespace QuaraRia.Views
         {
             // 親ウィンドウのサイズと位置を取得
             double parentLeft = parentWindow.Left;
-            // Width and Height are the parent's set size, not ActualWidth and ActualHeight. If
-            // they are NaN (auto-sized), the computed position is NaN too.
+            // The actual size, since a window with no set size has NaN Width and Height. Left and
+            // Top of a maximized window are its restore bounds, so the work area is taken.
             double parentTop = parentWindow.Top;
-            double parentWidth = parentWindow.Width;
-            double parentHeight = parentWindow.Height;
+            double parentWidth = parentWindow.ActualWidth;
+            double parentHeight = parentWindow.ActualHeight;
+            if (parentWindow.WindowState == WindowState.Maximized) { parentLeft = SystemParameters.WorkArea.Left; parentTop = SystemParameters.WorkArea.Top; }
 
             //ダイアログに親ウィンドウのオーナーをセット
             dialogWindow.Owner = parentWindow;

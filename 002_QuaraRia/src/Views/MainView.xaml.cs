@@ -72,6 +72,7 @@ namespace QuaraRia.Views
             QuaraRia.ExternCppAPI.GCDrillExternCppAPI.OpenCreatedToolPathFile();
 
             base.Close();
+            EnableWindow(iPtrMcamHndl,true);
         }
         #endregion
         #region タイトルバー
@@ -91,9 +92,10 @@ namespace QuaraRia.Views
         {
 
             // The size and position are saved before minimising, because the thumbnail is sized
-            // and placed from these values once the window is minimised.
-            originalWidth = Width;
-            originalHeight = Height;
+            // and placed from these values once the window is minimised. The window sets no
+            // Width or Height, so its actual size is taken.
+            originalWidth = ActualWidth;
+            originalHeight = ActualHeight;
             originalPointLeft = Left;
             originalPointTop = Top;
 
@@ -219,7 +221,10 @@ namespace QuaraRia.Views
         /// </summary>
         private void HideThumbnail()
         {
-            thumbnailWindow?.Hide();
+            // Closed, and its image let go, so a later thumbnail can show the same image.
+            if (thumbnailWindow != null) thumbnailWindow.Content = null;
+            thumbnailWindow?.Close();
+            thumbnailWindow = null;
         }
 
         /// <summary>
@@ -262,8 +267,8 @@ namespace QuaraRia.Views
         /// <param name="e"></param>
         private void ThumbnailWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Restoring triggers StateChanged, which already hides the thumbnail and disables the
-            // host. The explicit HideThumbnail call here repeats that hide.
+            // Restoring triggers StateChanged, which already closes the thumbnail and disables the
+            // host. The explicit HideThumbnail call here then finds no thumbnail.
             WindowState = WindowState.Normal;
             HideThumbnail();
         }

@@ -388,6 +388,8 @@ namespace QuaraRia.Views
         private void StandardTable_Drop(object sender, System.Windows.DragEventArgs e)
         {
             TextBlock tbForDrag = e.Data.GetData(typeof(TextBlock)) as TextBlock;
+            // Only a table cell's text is taken; anything else dropped on the table is ignored.
+            if (tbForDrag == null) return;
 
             Point point = e.GetPosition((UIElement)sender);
             HitTestResult result = VisualTreeHelper.HitTest(StandardTableDataGrid, point);

@@ -523,7 +523,7 @@ namespace QuaraRia.Views
             dlg.Title = "オペレーションライブラリファイルを選択";
             dlg.Filter = "Opライブラリ対象ファイル(*.mcam;*.mcam-operations)|*.mcam;*.mcam-operations|Mastercam ファイル(*.mcam)|*.mcam|Masetrcam オペレーションファイル(*.mcam-operations)|*.mcam-operations";
             dlg.FileName = System.IO.Path.GetFileName(cycleMcamOpFilePath);
-            dlg.InitialDirectory = System.IO.Path.GetDirectoryName(cycleMcamOpFilePath);
+            dlg.InitialDirectory = cycleMcamOpFilePath == "" ? "" : System.IO.Path.GetDirectoryName(cycleMcamOpFilePath);
             dlg.CheckFileExists = true;
             bool? result = dlg.ShowDialog();
             if (result != true)
@@ -531,9 +531,9 @@ namespace QuaraRia.Views
                 // ファイル選択してキャンセルした場合は何もしない
                 return;
             }
-            else if (dlg.FileName.IndexOf(rootFolder) < 0)
+            else if (rootFolder == "" || dlg.FileName.IndexOf(rootFolder) < 0)
             { 
-                // Opライブラリルートフォルダ外のファイルが選択された場合はエラー表示
+                // Opライブラリルートフォルダ外のファイルが選択された場合(ルートフォルダ未設定を含む)はエラー表示
                 GCDrillExpressCommonEvent.ErrorMessageLongDialogShow<SettingHoleStepEditPage>(this, "フォルダ設定エラー", "Opライブラリルートフォルダ外のファイルが選択されています\nOpライブラリルートフォルダを変更してください", EditSettingsVM.GCDrillConfig.IsDarkMode, false);
                 return;
             }
@@ -1174,8 +1174,16 @@ namespace QuaraRia.Views
                     toggleBtn.IsEnabled = true;
                 }
             }
-            // 入力値の文字を丸める
-            double inputVal = Math.Round(Convert.ToDouble(rangeMaxDiamTextBox.Text), 4);
+            // 入力値の文字を丸める。数値でなければ範囲は変えない
+            if (!double.TryParse(rangeMaxDiamTextBox.Text, out double typedVal))
+            {
+                ShowInputValueErrorMessage("数値を入力してください");
+                EditFeatureRangeButtonOK.Visibility = Visibility.Visible;
+                AddFeatureRangeTextBlockGrid.Visibility = Visibility.Visible;
+                EditFeatureRangeAreaViewRefresh();
+                return;
+            }
+            double inputVal = Math.Round(typedVal, 4);
 
             // TextBoxの親要素(STEP値を格納したボタンのDataContext）を取得
             var parentBtn_DataContext = parentBtn.DataContext as DefineRange;
@@ -1249,11 +1257,13 @@ namespace QuaraRia.Views
 
             // ボタンの親要素を取得
             Button parentButton = FindParentButton(textBox);
-            if (parentButton != null)
+            // Tag marks a TextBox whose button already has the handler, so a later load adds none.
+            if (parentButton != null && textBox.Tag == null)
             {
+                textBox.Tag = parentButton;
                 // The Button's Click fires when its inner ToggleButton is clicked, because the
                 // Click event bubbles up, and this is what reveals the editing TextBox. The
-                // handler is attached each time the TextBox loads.
+                // handler is attached at the TextBox's first load only.
                 parentButton.Click += (s, args) =>
                 {
                     // イベントを発火させる
