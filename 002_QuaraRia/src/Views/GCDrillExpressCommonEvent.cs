@@ -101,7 +101,13 @@ namespace QuaraRia.Views
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public void NumericDoubleText_PreviewTextInput(object sender, TextCompositionEventArgs e) => e.Handled = !new Regex(@"^[0-9]*(\.[0-9]*)?$").IsMatch(((TextBox)sender).Text.Remove(((TextBox)sender).SelectionStart, ((TextBox)sender).SelectionLength).Insert(((TextBox)sender).SelectionStart, e.Text));
+        public void NumericDoubleText_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            // The whole text as it would become is checked, so a second decimal point is refused.
+            TextBox textBox = (TextBox)sender;
+            string newText = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
+            e.Handled = !new Regex(@"^[0-9]*(\.[0-9]*)?$").IsMatch(newText);
+        }
 
         /// <summary>
         /// ペースト入力禁止

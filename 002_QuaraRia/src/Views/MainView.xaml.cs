@@ -222,9 +222,12 @@ namespace QuaraRia.Views
         private void HideThumbnail()
         {
             // Closed, and its image let go, so a later thumbnail can show the same image.
-            if (thumbnailWindow != null) thumbnailWindow.Content = null;
-            thumbnailWindow?.Close();
-            thumbnailWindow = null;
+            if (thumbnailWindow != null)
+            {
+                thumbnailWindow.Content = null;
+                thumbnailWindow.Close();
+                thumbnailWindow = null;
+            }
         }
 
         /// <summary>
