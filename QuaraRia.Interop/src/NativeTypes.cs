@@ -1,29 +1,24 @@
-// Native structs that Module1 points to, laid out as its code implies (64-bit, C++ library member
+// Native structs that NativeHelpers points to, laid out as its code implies (64-bit, C++ library member
 // names). All internal: visible global structs would shadow the add-in's classes of the same names.
 using System.Runtime.InteropServices;
 
-// Elements whose fields Module1 does not read; only their strides are fixed.
+// Elements whose fields NativeHelpers does not read; only their strides are fixed.
 internal unsafe struct HoleStepInfo { private fixed byte _Data[184]; }
 internal unsafe struct HoleStepFace { private fixed byte _Data[144]; }
 internal unsafe struct EdgeInfo { private fixed byte _Data[312]; }
 internal unsafe struct NativeLinkRecord { private fixed byte _Data[24]; }
 
-// 72 bytes, beginning with the face list that ReleaseHeGeometry releases.
+// 72 bytes, beginning with the face list that ReleaseTpOpGeometry releases.
 internal struct TpOpGeometry
 {
-	public std.he FaceList;
+	public std.vector_int FaceList;
 	public double StepTop_X, StepTop_Y, StepTop_Z, StepBtm_X, StepBtm_Y, StepBtm_Z;
 }
 
-// Elements with no layout in Module1.
+// Elements with no layout in NativeHelpers.
 internal struct OpToolSearch { }
 internal struct OpToolAssign { }
 internal struct TpOperationAssign { }
-
-// Vectors: first, last and end of the element block.
-internal unsafe struct NativeOffsetRecord { public TpOperationAssign* _Myfirst, _Mylast, _Myend; }
-internal struct NativeFlagRecord { public std.iy _Mypair; }
-internal struct NativeTokenRecord { public std.ja _Mypair; }
 
 // Opaque: only pointed to or passed on.
 internal struct type_info { }
@@ -45,7 +40,7 @@ namespace std
 
 	// Narrow string: 16 inline bytes (capacity 15) or a heap pointer, then size and capacity.
 	[StructLayout(LayoutKind.Explicit)]
-	internal unsafe struct fs
+	internal unsafe struct @string
 	{
 		[FieldOffset(0)] public fixed sbyte _Buf[16];
 		[FieldOffset(0)] public sbyte* _Ptr;
@@ -55,7 +50,7 @@ namespace std
 
 	// Wide string of 2-byte units, same layout (capacity 7 inline).
 	[StructLayout(LayoutKind.Explicit)]
-	internal unsafe struct fg
+	internal unsafe struct wstring
 	{
 		[FieldOffset(0)] public fixed char _Buf[8];
 		[FieldOffset(0)] public char* _Ptr;
@@ -63,30 +58,33 @@ namespace std
 		[FieldOffset(24)] public ulong _Myres;
 	}
 
-	// Vectors and their value parts; the allocators (hn, ho, hp, hx, hy, ia) are empty.
-	internal unsafe struct fx { public OpToolSearch* _Myfirst, _Mylast, _Myend; }
-	internal unsafe struct gy { public OpToolAssign* _Myfirst, _Mylast, _Myend; }
-	internal struct gj { public io _Mypair; }
-	internal unsafe struct io { public HoleStepInfo* _Myfirst, _Mylast, _Myend; }
-	internal struct hn { }
-	internal struct gk { public ip _Mypair; }
-	internal unsafe struct ip { public HoleStepFace* _Myfirst, _Mylast, _Myend; }
-	internal struct ho { }
-	internal struct gl { public iq _Mypair; }
-	internal unsafe struct iq { public EdgeInfo* _Myfirst, _Mylast, _Myend; }
-	internal struct hp { }
-	internal unsafe struct iy { public TpOpGeometry* _Myfirst, _Mylast, _Myend; }
-	internal struct hx { }
-	internal unsafe struct ja { public void* _Myfirst, _Mylast, _Myend; }
-	internal struct hy { }
-	internal struct he { public jd _Mypair; }
-	internal unsafe struct jd { public int* _Myfirst, _Mylast, _Myend; }
-	internal struct ia { }
+	// Vectors (first, last and end of the element block) and their value parts; the allocators are empty.
+	internal unsafe struct vector_OpToolSearch { public OpToolSearch* _Myfirst, _Mylast, _Myend; }
+	internal unsafe struct vector_OpToolAssign { public OpToolAssign* _Myfirst, _Mylast, _Myend; }
+	internal unsafe struct vector_TpOperationAssign { public TpOperationAssign* _Myfirst, _Mylast, _Myend; }
+	internal struct vector_HoleStepInfo { public vector_val_HoleStepInfo _Mypair; }
+	internal unsafe struct vector_val_HoleStepInfo { public HoleStepInfo* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_HoleStepInfo { }
+	internal struct vector_HoleStepFace { public vector_val_HoleStepFace _Mypair; }
+	internal unsafe struct vector_val_HoleStepFace { public HoleStepFace* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_HoleStepFace { }
+	internal struct vector_EdgeInfo { public vector_val_EdgeInfo _Mypair; }
+	internal unsafe struct vector_val_EdgeInfo { public EdgeInfo* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_EdgeInfo { }
+	internal struct vector_TpOpGeometry { public vector_val_TpOpGeometry _Mypair; }
+	internal unsafe struct vector_val_TpOpGeometry { public TpOpGeometry* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_TpOpGeometry { }
+	internal struct vector_void { public vector_val_void _Mypair; }
+	internal unsafe struct vector_val_void { public void* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_void { }
+	internal struct vector_int { public vector_val_int _Mypair; }
+	internal unsafe struct vector_val_int { public int* _Myfirst, _Mylast, _Myend; }
+	internal struct allocator_int { }
 
 	// Container whose head holds the sentinel link.
-	internal struct ic { public ez _Base; }
-	internal unsafe struct ez { public ie* _Myhead; }
-	internal unsafe struct ie { public ie* _Next; }
+	internal struct list { public list_val _Base; }
+	internal unsafe struct list_val { public list_node* _Myhead; }
+	internal unsafe struct list_node { public list_node* _Next; }
 
 	// Allocators, and the 16-byte element of ij.
 	internal struct ig { }
@@ -95,8 +93,8 @@ namespace std
 	internal unsafe struct ik { private fixed byte _Data[16]; }
 
 	// Codecvt facet and the property tree's element: never dereferenced.
-	internal struct gd { }
-	internal struct gh { }
+	internal struct codecvt { }
+	internal struct ptree_value { }
 }
 
 namespace boost
@@ -109,23 +107,23 @@ namespace boost
 	internal struct et { }
 
 	// Optionals, each beginning with its storage.
-	internal struct fz { public optional_detail.gf _Base; }
-	internal struct ga { public optional_detail.hj _Base; }
-	internal struct gb { public optional_detail.hk _Base; }
-	internal struct gc { public optional_detail.hl _Base; }
+	internal struct optional_string { public optional_detail.optional_base_string _Base; }
+	internal struct optional_double { public optional_detail.optional_base_double _Base; }
+	internal struct optional_int { public optional_detail.optional_base_int _Base; }
+	internal struct optional_bool { public optional_detail.optional_base_bool _Base; }
 
 	namespace optional_detail
 	{
 		// Byte 0 is the engaged flag; the value follows at its alignment.
 		[StructLayout(LayoutKind.Explicit)]
-		internal struct gf { [FieldOffset(0)] public byte m_initialized; [FieldOffset(8)] public il m_storage; }
+		internal struct optional_base_string { [FieldOffset(0)] public byte m_initialized; [FieldOffset(8)] public aligned_storage_string m_storage; }
 		[StructLayout(LayoutKind.Explicit)]
-		internal struct hj { [FieldOffset(0)] public byte m_initialized; [FieldOffset(8)] public double m_storage; }
+		internal struct optional_base_double { [FieldOffset(0)] public byte m_initialized; [FieldOffset(8)] public double m_storage; }
 		[StructLayout(LayoutKind.Explicit)]
-		internal struct hk { [FieldOffset(0)] public byte m_initialized; [FieldOffset(4)] public int m_storage; }
+		internal struct optional_base_int { [FieldOffset(0)] public byte m_initialized; [FieldOffset(4)] public int m_storage; }
 		[StructLayout(LayoutKind.Explicit)]
-		internal struct hl { [FieldOffset(0)] public byte m_initialized; [FieldOffset(1)] public bool m_storage; }
-		internal struct il { public std.fs _Value; }
+		internal struct optional_base_bool { [FieldOffset(0)] public byte m_initialized; [FieldOffset(1)] public bool m_storage; }
+		internal struct aligned_storage_string { public std.@string _Value; }
 	}
 
 	namespace optional_ns
@@ -151,21 +149,21 @@ namespace boost
 
 	namespace exception_detail
 	{
-		internal unsafe struct hd { public error_info_container* px_; }
+		internal unsafe struct refcount_ptr { public error_info_container* px_; }
 		internal struct error_info_container { public int count_; }
 	}
 
 	namespace iterators.detail
 	{
 		// The node pointer; the node's value sits at its start.
-		internal unsafe struct gg { public std.gh* m_iterator; }
+		internal unsafe struct iterator_base { public std.ptree_value* m_iterator; }
 	}
 
 	namespace property_tree
 	{
 		internal struct file_parser_error { }
-		internal struct fy { public std.fs _Base; }
-		internal struct fw { internal struct iterator { public iterators.detail.gg _Base; } }
+		internal struct fy { public std.@string _Base; }
+		internal struct basic_ptree { internal struct iterator { public iterators.detail.iterator_base _Base; } }
 
 		namespace json_parser
 		{
@@ -183,6 +181,6 @@ namespace boost
 namespace nlohmann.json_abi_v3_11_2
 {
 	// Byte 0 is the value_t tag (2 = array).
-	internal struct fv { public byte m_type; }
+	internal struct basic_json { public byte m_type; }
 	internal unsafe struct ih { private fixed byte _Data[40]; }
 }

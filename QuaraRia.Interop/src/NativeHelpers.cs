@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-internal partial class Module1
+internal partial class NativeHelpers
 {
 	/// <summary>
 	/// Each release step reinterprets the same address as the next type, so every type in this
@@ -117,7 +117,7 @@ internal partial class Module1
 		return value;
 	}
 
-	internal static unsafe void RaiseJsonParseError(boost.property_tree.json_parser.json_parser_error* error)
+	internal static unsafe void ReleaseJsonParserError(boost.property_tree.json_parser.json_parser_error* error)
 	{
 		ReleaseFileParserError((boost.property_tree.file_parser_error*)error);
 	}
@@ -733,24 +733,24 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReleasePropertyTreeFy(boost.property_tree.fy* value)
 	{
-		ReleaseStdFs((std.fs*)value);
+		ReleaseString((std.@string*)value);
 	}
 
-	internal static unsafe void ReleaseFzOptional(boost.fz* optional)
+	internal static unsafe void ReleaseOptionalString(boost.optional_string* optional)
 	{
-		ReleaseOptionalGfValue((boost.optional_detail.gf*)optional);
+		ReleaseOptionalBaseStringValue((boost.optional_detail.optional_base_string*)optional);
 	}
 
-	internal static unsafe void ReleaseHeGeometry(TpOpGeometry* geometry)
+	internal static unsafe void ReleaseTpOpGeometry(TpOpGeometry* geometry)
 	{
-		ReleaseHe((std.he*)geometry);
+		ReleaseIntVector((std.vector_int*)geometry);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasNoValueGa(boost.ga* optional)
+	internal static unsafe bool HasNoValueOptionalDouble(boost.optional_double* optional)
 	{
 		int flag;
-		if (!HasValueGa(optional))
+		if (!HasValueOptionalDouble(optional))
 		{
 			flag = 1;
 		}
@@ -766,17 +766,17 @@ internal partial class Module1
 	/// Reinterprets the optional as its storage and returns a pointer into it; the engaged flag is
 	/// not checked here.
 	/// </summary>
-	internal static unsafe double* GetGaValuePointer(boost.ga* optional)
+	internal static unsafe double* GetOptionalDoubleValuePointer(boost.optional_double* optional)
 	{
-		double* result = GetHjValuePointer((boost.optional_detail.hj*)optional);
+		double* result = GetOptionalBaseDoubleValuePointer((boost.optional_detail.optional_base_double*)optional);
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasNoValueGb(boost.gb* optional)
+	internal static unsafe bool HasNoValueOptionalInt(boost.optional_int* optional)
 	{
 		int flag;
-		if (!HasValueGb(optional))
+		if (!HasValueOptionalInt(optional))
 		{
 			flag = 1;
 		}
@@ -788,17 +788,17 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe int* GetGbValuePointer(boost.gb* optional)
+	internal static unsafe int* GetOptionalIntValuePointer(boost.optional_int* optional)
 	{
-		int* result = GetHkValuePointer((boost.optional_detail.hk*)optional);
+		int* result = GetOptionalBaseIntValuePointer((boost.optional_detail.optional_base_int*)optional);
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasNoValueGc(boost.gc* optional)
+	internal static unsafe bool HasNoValueOptionalBool(boost.optional_bool* optional)
 	{
 		int flag;
-		if (!HasValueGc(optional))
+		if (!HasValueOptionalBool(optional))
 		{
 			flag = 1;
 		}
@@ -810,13 +810,13 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe bool* GetGcValuePointer(boost.gc* optional)
+	internal static unsafe bool* GetOptionalBoolValuePointer(boost.optional_bool* optional)
 	{
-		bool* result = GetHlValuePointer((boost.optional_detail.hl*)optional);
+		bool* result = GetOptionalBaseBoolValuePointer((boost.optional_detail.optional_base_bool*)optional);
 		return result;
 	}
 
-	internal static unsafe void AssignToolSearch(std.fx* target, OpToolSearch* _Val)
+	internal static unsafe void AssignToolSearch(std.vector_OpToolSearch* target, OpToolSearch* _Val)
 	{
 		AssignToolSearchValue(target, _Val);
 	}
@@ -824,7 +824,7 @@ internal partial class Module1
 	/// <summary>
 	/// Ignores the facet and always returns 0.
 	/// </summary>
-	internal static unsafe int GetZeroSize(std.gd* facet)
+	internal static unsafe int GetZeroSize(std.codecvt* facet)
 	{
 		int result = 0;
 		return result;
@@ -833,14 +833,14 @@ internal partial class Module1
 	/// <summary>
 	/// Ignores the facet and always returns 6.
 	/// </summary>
-	internal static unsafe int GetFixedSixValue(std.gd* facet)
+	internal static unsafe int GetFixedSixValue(std.codecvt* facet)
 	{
 		int result = 6;
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool AlwaysFalseState(std.gd* facet)
+	internal static unsafe bool AlwaysFalseState(std.codecvt* facet)
 	{
 		bool result = false;
 		return result;
@@ -849,7 +849,7 @@ internal partial class Module1
 	/// <summary>
 	/// Forwards all five arguments unchanged and returns the core routine's result as is.
 	/// </summary>
-	internal static unsafe int ConvertMbRange(std.gd* facet, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, ulong _Count)
+	internal static unsafe int ConvertMbRange(std.codecvt* facet, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, ulong _Count)
 	{
 		int result = ConvertMbRangeCore(facet, _State, _First1, _Last1, _Count);
 		return result;
@@ -858,7 +858,7 @@ internal partial class Module1
 	/// <summary>
 	/// Nothing is read from the range: _Mid2 is left at _First2 and the fixed status 3 is returned.
 	/// </summary>
-	internal static unsafe int SetMbMidPointer(std.gd* facet, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
+	internal static unsafe int SetMbMidPointer(std.codecvt* facet, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
 	{
 		*(sbyte**)_Mid2 = _First2;
 		int result = 3;
@@ -866,10 +866,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasNoValueFz(boost.fz* optional)
+	internal static unsafe bool HasNoValueOptionalString(boost.optional_string* optional)
 	{
 		int flag;
-		if (!HasValueFz(optional))
+		if (!HasValueOptionalString(optional))
 		{
 			flag = 1;
 		}
@@ -881,78 +881,78 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.fs* GetFzValuePointer(boost.fz* optional)
+	internal static unsafe std.@string* GetOptionalStringValuePointer(boost.optional_string* optional)
 	{
-		std.fs* result = GetGfValuePointer((boost.optional_detail.gf*)optional);
+		std.@string* result = GetOptionalBaseStringValuePointer((boost.optional_detail.optional_base_string*)optional);
 		return result;
 	}
 
-	internal static unsafe void ReleaseOptionalGfValue(boost.optional_detail.gf* optional)
+	internal static unsafe void ReleaseOptionalBaseStringValue(boost.optional_detail.optional_base_string* optional)
 	{
-		ResetOptionalGf(optional);
+		ResetOptionalBaseString(optional);
 	}
 
-	internal static unsafe boost.property_tree.fw.iterator* GetPropertyTreeIterator(boost.iterators.detail.gg* iterator)
+	internal static unsafe boost.property_tree.basic_ptree.iterator* GetPropertyTreeIterator(boost.iterators.detail.iterator_base* iterator)
 	{
-		boost.property_tree.fw.iterator* result;
+		boost.property_tree.basic_ptree.iterator* result;
 
 		result = CastIteratorBaseAlt(iterator);
 		return result;
 	}
 
-	internal static unsafe std.gh* GetStdGhFromIterator(boost.iterators.detail.gg* iterator)
+	internal static unsafe std.ptree_value* GetPtreeValueFromIterator(boost.iterators.detail.iterator_base* iterator)
 	{
-		// The element pointer passes through CopyStdGh and GetGhPointer before it is returned.
-		std.gh* result = CopyStdGh(GetStdGhFromIteratorBase((boost.iterators.detail.gg*)CastIteratorBase(iterator)));
+		// The element pointer passes through CopyPtreeValue and GetPtreeValuePointer before it is returned.
+		std.ptree_value* result = CopyPtreeValue(GetPtreeValueFromIteratorBase((boost.iterators.detail.iterator_base*)CastIteratorBase(iterator)));
 		return result;
 	}
 
-	internal static unsafe void ReleaseGj(std.gj* container)
+	internal static unsafe void ReleaseHoleStepInfoVector(std.vector_HoleStepInfo* container)
 	{
-		ReleaseGjStorage(container);
+		ReleaseHoleStepInfoVectorStorage(container);
 	}
 
-	internal static unsafe void ReleaseGk(std.gk* container)
+	internal static unsafe void ReleaseHoleStepFaceVector(std.vector_HoleStepFace* container)
 	{
-		ReleaseGkStorage(container);
+		ReleaseHoleStepFaceVectorStorage(container);
 	}
 
-	internal static unsafe void ReleaseGl(std.gl* container)
+	internal static unsafe void ReleaseEdgeInfoVector(std.vector_EdgeInfo* container)
 	{
-		ReleaseGlStorage(container);
+		ReleaseEdgeInfoVectorStorage(container);
 	}
 
-	internal static unsafe void AssignOperationAssign(NativeOffsetRecord* target, TpOperationAssign* _Val)
+	internal static unsafe void AssignOperationAssign(std.vector_TpOperationAssign* target, TpOperationAssign* _Val)
 	{
 		AssignOperationAssignValue(target, _Val);
 	}
 
-	internal static unsafe void AssignGeometryOp(NativeFlagRecord* target, TpOpGeometry* _Val)
+	internal static unsafe void AssignGeometryOp(std.vector_TpOpGeometry* target, TpOpGeometry* _Val)
 	{
 		AssignGeometryOpValue(target, _Val);
 	}
 
-	internal static unsafe void ReleaseGx(NativeFlagRecord* container)
+	internal static unsafe void ReleaseTpOpGeometryVector(std.vector_TpOpGeometry* container)
 	{
-		ReleaseGxStorage(container);
+		ReleaseTpOpGeometryVectorStorage(container);
 	}
 
-	internal static unsafe void AssignToolAssign(std.gy* target, OpToolAssign* _Val)
+	internal static unsafe void AssignToolAssign(std.vector_OpToolAssign* target, OpToolAssign* _Val)
 	{
 		AssignToolAssignValue(target, _Val);
 	}
 
-	internal static unsafe void ReleaseGy(std.gy* container)
+	internal static unsafe void ReleaseOpToolAssignVector(std.vector_OpToolAssign* container)
 	{
-		ReleaseGyStorage(container);
+		ReleaseOpToolAssignVectorStorage(container);
 	}
 
-	internal static unsafe void ReleaseGz(NativeTokenRecord* container)
+	internal static unsafe void ReleaseVoidVector(std.vector_void* container)
 	{
-		ReleaseGzStorage(container);
+		ReleaseVoidVectorStorage(container);
 	}
 
-	internal static unsafe boost.exception_detail.error_info_container* GetErrorInfoContainer(boost.exception_detail.hd* holder)
+	internal static unsafe boost.exception_detail.error_info_container* GetErrorInfoContainer(boost.exception_detail.refcount_ptr* holder)
 	{
 		// The container pointer is the holder's first field, and reading it takes no reference.
 		boost.exception_detail.error_info_container* container = *(boost.exception_detail.error_info_container**)holder;
@@ -964,53 +964,53 @@ internal partial class Module1
 	/// SetErrorInfoHolder, so both holders then refer to the same container. The holder is returned
 	/// for chaining.
 	/// </summary>
-	internal static unsafe boost.exception_detail.hd* AssignErrorInfo(boost.exception_detail.hd* holder, boost.exception_detail.hd* other)
+	internal static unsafe boost.exception_detail.refcount_ptr* AssignErrorInfo(boost.exception_detail.refcount_ptr* holder, boost.exception_detail.refcount_ptr* other)
 	{
 		SetErrorInfoHolder(holder, *(boost.exception_detail.error_info_container**)other);
-		boost.exception_detail.hd* result;
+		boost.exception_detail.refcount_ptr* result;
 
 		result = holder;
 		return result;
 	}
 
-	internal static unsafe void ReleaseErrorInfoHolder(boost.exception_detail.hd* holder)
+	internal static unsafe void ReleaseErrorInfoHolder(boost.exception_detail.refcount_ptr* holder)
 	{
 		ReleaseErrorInfoContainer(holder);
 	}
 
-	internal static unsafe boost.exception_detail.hd* ClearErrorInfoHolder(boost.exception_detail.hd* holder)
+	internal static unsafe boost.exception_detail.refcount_ptr* ClearErrorInfoHolder(boost.exception_detail.refcount_ptr* holder)
 	{
 		*(long*)holder = 0L;
 		return holder;
 	}
 
-	internal static unsafe void AssignHeFromInt(std.he* target, int* _Val)
+	internal static unsafe void AssignInt(std.vector_int* target, int* _Val)
 	{
-		AssignHeValue(target, PassIntPointer(_Val));
+		AssignIntValue(target, PassIntPointer(_Val));
 	}
 
-	internal static unsafe void ReleaseHe(std.he* container)
+	internal static unsafe void ReleaseIntVector(std.vector_int* container)
 	{
-		ReleaseHeStorage(container);
+		ReleaseIntVectorStorage(container);
 	}
 
-	internal static unsafe std.fg* ConstructFgFromChar(std.fg* target, char* _Ptr)
+	internal static unsafe std.wstring* ConstructWstringFromChar(std.wstring* target, char* _Ptr)
 	{
-		std.fg* result = ConstructFgFromPtr(target, _Ptr);
+		std.wstring* result = ConstructWstringFromPtr(target, _Ptr);
 		return result;
 	}
 
-	internal static unsafe std.fs* ConstructFsFromChar(std.fs* target, sbyte* _Ptr)
+	internal static unsafe std.@string* ConstructStringFromChar(std.@string* target, sbyte* _Ptr)
 	{
-		std.fs* result = ConstructFsFromPtr(target, _Ptr);
+		std.@string* result = ConstructStringFromPtr(target, _Ptr);
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueGa(boost.ga* optional)
+	internal static unsafe bool HasValueOptionalDouble(boost.optional_double* optional)
 	{
 		int flag;
-		if (HasValueHj((boost.optional_detail.hj*)optional))
+		if (HasValueOptionalBaseDouble((boost.optional_detail.optional_base_double*)optional))
 		{
 			flag = 1;
 		}
@@ -1023,10 +1023,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueGb(boost.gb* optional)
+	internal static unsafe bool HasValueOptionalInt(boost.optional_int* optional)
 	{
 		int flag;
-		if (HasValueHk((boost.optional_detail.hk*)optional))
+		if (HasValueOptionalBaseInt((boost.optional_detail.optional_base_int*)optional))
 		{
 			flag = 1;
 		}
@@ -1039,10 +1039,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueGc(boost.gc* optional)
+	internal static unsafe bool HasValueOptionalBool(boost.optional_bool* optional)
 	{
 		int flag;
-		if (HasValueHl((boost.optional_detail.hl*)optional))
+		if (HasValueOptionalBaseBool((boost.optional_detail.optional_base_bool*)optional))
 		{
 			flag = 1;
 		}
@@ -1055,10 +1055,10 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueFz(boost.fz* optional)
+	internal static unsafe bool HasValueOptionalString(boost.optional_string* optional)
 	{
 		int flag;
-		if (HasValueGf((boost.optional_detail.gf*)optional))
+		if (HasValueOptionalBaseString((boost.optional_detail.optional_base_string*)optional))
 		{
 			flag = 1;
 		}
@@ -1070,112 +1070,112 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void ResetOptionalGf(boost.optional_detail.gf* optional)
+	internal static unsafe void ResetOptionalBaseString(boost.optional_detail.optional_base_string* optional)
 	{
 		// The first byte of the storage is the engaged flag. The value is destroyed only when that
 		// flag is set, so resetting an empty optional does nothing.
 		if (*(byte*)optional != 0)
 		{
-			DestroyOptionalGfValue(optional);
+			DestroyOptionalBaseStringValue(optional);
 		}
 	}
 
 	/// <summary>
 	/// A plain reinterpretation of the same address; no iterator state is read or changed.
 	/// </summary>
-	internal static unsafe boost.property_tree.fw.iterator* CastIteratorBase(boost.iterators.detail.gg* iterator)
+	internal static unsafe boost.property_tree.basic_ptree.iterator* CastIteratorBase(boost.iterators.detail.iterator_base* iterator)
 	{
-		return (boost.property_tree.fw.iterator*)iterator;
+		return (boost.property_tree.basic_ptree.iterator*)iterator;
 	}
 
-	internal static unsafe boost.property_tree.fw.iterator* CastIteratorBaseAlt(boost.iterators.detail.gg* iterator)
+	internal static unsafe boost.property_tree.basic_ptree.iterator* CastIteratorBaseAlt(boost.iterators.detail.iterator_base* iterator)
 	{
-		return (boost.property_tree.fw.iterator*)iterator;
+		return (boost.property_tree.basic_ptree.iterator*)iterator;
 	}
 
 	/// <summary>
 	/// Resolves the element through the cast iterator.
 	/// </summary>
-	internal static unsafe std.gh* GetStdGhFromIteratorBase(boost.iterators.detail.gg* iterator)
+	internal static unsafe std.ptree_value* GetPtreeValueFromIteratorBase(boost.iterators.detail.iterator_base* iterator)
 	{
 		return GetIteratorValue(CastIteratorBase(iterator));
 	}
 
-	internal static unsafe std.gh* CopyStdGh(std.gh* value)
+	internal static unsafe std.ptree_value* CopyPtreeValue(std.ptree_value* value)
 	{
-		return GetGhPointer(value);
+		return GetPtreeValuePointer(value);
 	}
 
-	internal static unsafe std.hn* GetStdHnFromGj(std.gj* container)
+	internal static unsafe std.allocator_HoleStepInfo* GetHoleStepInfoAllocatorFromVector(std.vector_HoleStepInfo* container)
 	{
-		return CastStdHnFromIo((std.io*)container);
+		return CastHoleStepInfoAllocatorFromVal((std.vector_val_HoleStepInfo*)container);
 	}
 
-	internal static unsafe std.hn* GetStdHnFromGjAlt(std.gj* container)
+	internal static unsafe std.allocator_HoleStepInfo* GetHoleStepInfoAllocatorFromVectorAlt(std.vector_HoleStepInfo* container)
 	{
-		return CastStdHnFromIoAlt((std.io*)container);
+		return CastHoleStepInfoAllocatorFromValAlt((std.vector_val_HoleStepInfo*)container);
 	}
 
 	/// <summary>
 	/// _Al is ignored and the target is returned unchanged, the same as in the other allocator
 	/// assigns below.
 	/// </summary>
-	internal static unsafe std.hn* AssignHnAllocator(std.hn* allocator, std.hn* _Al)
+	internal static unsafe std.allocator_HoleStepInfo* AssignHoleStepInfoAllocator(std.allocator_HoleStepInfo* allocator, std.allocator_HoleStepInfo* _Al)
 	{
-		std.hn* result = allocator;
+		std.allocator_HoleStepInfo* result = allocator;
 		return result;
 	}
 
-	internal static unsafe std.ho* GetStdHoFromGk(std.gk* container)
+	internal static unsafe std.allocator_HoleStepFace* GetHoleStepFaceAllocatorFromVector(std.vector_HoleStepFace* container)
 	{
-		return CastStdHoFromIp((std.ip*)container);
+		return CastHoleStepFaceAllocatorFromVal((std.vector_val_HoleStepFace*)container);
 	}
 
-	internal static unsafe std.ho* GetStdHoFromGkAlt(std.gk* container)
+	internal static unsafe std.allocator_HoleStepFace* GetHoleStepFaceAllocatorFromVectorAlt(std.vector_HoleStepFace* container)
 	{
-		return CastStdHoFromIpAlt((std.ip*)container);
+		return CastHoleStepFaceAllocatorFromValAlt((std.vector_val_HoleStepFace*)container);
 	}
 
-	internal static unsafe std.ho* AssignHoAllocator(std.ho* allocator, std.ho* _Al)
+	internal static unsafe std.allocator_HoleStepFace* AssignHoleStepFaceAllocator(std.allocator_HoleStepFace* allocator, std.allocator_HoleStepFace* _Al)
 	{
-		std.ho* result = allocator;
+		std.allocator_HoleStepFace* result = allocator;
 		return result;
 	}
 
-	internal static unsafe std.hp* GetStdHpFromGl(std.gl* container)
+	internal static unsafe std.allocator_EdgeInfo* GetEdgeInfoAllocatorFromVector(std.vector_EdgeInfo* container)
 	{
-		return CastStdHpFromIq((std.iq*)container);
+		return CastEdgeInfoAllocatorFromVal((std.vector_val_EdgeInfo*)container);
 	}
 
-	internal static unsafe std.hp* AssignHpAllocator(std.hp* allocator, std.hp* _Al)
+	internal static unsafe std.allocator_EdgeInfo* AssignEdgeInfoAllocator(std.allocator_EdgeInfo* allocator, std.allocator_EdgeInfo* _Al)
 	{
-		std.hp* result = allocator;
+		std.allocator_EdgeInfo* result = allocator;
 		return result;
 	}
 
-	internal static unsafe std.hx* GetStdHxFromGx(NativeFlagRecord* container)
+	internal static unsafe std.allocator_TpOpGeometry* GetTpOpGeometryAllocatorFromVector(std.vector_TpOpGeometry* container)
 	{
-		return CastStdHxFromIy((std.iy*)container);
+		return CastTpOpGeometryAllocatorFromVal((std.vector_val_TpOpGeometry*)container);
 	}
 
-	internal static unsafe std.hx* GetStdHxFromGxAlt(NativeFlagRecord* container)
+	internal static unsafe std.allocator_TpOpGeometry* GetTpOpGeometryAllocatorFromVectorAlt(std.vector_TpOpGeometry* container)
 	{
-		return CastStdHxFromIyAlt((std.iy*)container);
+		return CastTpOpGeometryAllocatorFromValAlt((std.vector_val_TpOpGeometry*)container);
 	}
 
-	internal static unsafe std.hy* GetStdHyFromGz(NativeTokenRecord* container)
+	internal static unsafe std.allocator_void* GetVoidAllocatorFromVector(std.vector_void* container)
 	{
-		return CastToHyPointer((std.ja*)container);
+		return CastToVoidAllocatorPointer((std.vector_val_void*)container);
 	}
 
-	internal static unsafe std.hy* AssignHyAllocator(std.hy* allocator, std.hy* _Al)
+	internal static unsafe std.allocator_void* AssignVoidAllocator(std.allocator_void* allocator, std.allocator_void* _Al)
 	{
-		std.hy* result = allocator;
+		std.allocator_void* result = allocator;
 		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasTagTwo(nlohmann.json_abi_v3_11_2.fv* json)
+	internal static unsafe bool HasTagTwo(nlohmann.json_abi_v3_11_2.basic_json* json)
 	{
 		int flag;
 		// Only the first byte of the json value is examined, and 2 is the only value that matches.
@@ -1194,11 +1194,11 @@ internal partial class Module1
 	/// <summary>
 	/// Does nothing with the json value.
 	/// </summary>
-	internal static unsafe void NoOpNlohmannFv(nlohmann.json_abi_v3_11_2.fv* json)
+	internal static unsafe void NoOpBasicJson(nlohmann.json_abi_v3_11_2.basic_json* json)
 	{
 	}
 
-	internal static unsafe void NoOpCheckParents(nlohmann.json_abi_v3_11_2.fv* json, [MarshalAs(UnmanagedType.U1)] bool check_parents)
+	internal static unsafe void NoOpCheckParents(nlohmann.json_abi_v3_11_2.basic_json* json, [MarshalAs(UnmanagedType.U1)] bool check_parents)
 	{
 	}
 
@@ -1206,16 +1206,16 @@ internal partial class Module1
 	/// The reference on the current container is dropped first. Then px is stored in the holder's
 	/// first field and a reference is taken on it.
 	/// </summary>
-	internal static unsafe void SetErrorInfoHolder(boost.exception_detail.hd* holder, boost.exception_detail.error_info_container* px)
+	internal static unsafe void SetErrorInfoHolder(boost.exception_detail.refcount_ptr* holder, boost.exception_detail.error_info_container* px)
 	{
 		ReleaseErrorInfoContainer(holder);
 		*(boost.exception_detail.error_info_container**)holder = px;
 		AddErrorInfoContainerRef(holder);
 	}
 
-	internal static unsafe std.ia* GetStdIaFromHe(std.he* container)
+	internal static unsafe std.allocator_int* GetIntAllocatorFromVector(std.vector_int* container)
 	{
-		return AsIaPointer((std.jd*)container);
+		return AsIntAllocatorPointer((std.vector_val_int*)container);
 	}
 
 	internal static unsafe sbyte* CopyStringPointer(sbyte* _Val)
@@ -1224,19 +1224,19 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.fg* ConstructFgFromPtr(std.fg* target, char* _Ptr)
+	internal static unsafe std.wstring* ConstructWstringFromPtr(std.wstring* target, char* _Ptr)
 	{
 		// The length is measured on _Ptr first and passed to the overload that takes an explicit
 		// length.
-		std.fg* result = ConstructFgFromPtr(target, _Ptr, PassLength(GetWideStringLength(_Ptr)));
+		std.wstring* result = ConstructWstringFromPtr(target, _Ptr, PassLength(GetWideStringLength(_Ptr)));
 		return result;
 	}
 
-	internal static unsafe std.fs* ConstructFsFromPtr(std.fs* target, sbyte* _Ptr)
+	internal static unsafe std.@string* ConstructStringFromPtr(std.@string* target, sbyte* _Ptr)
 	{
 		// Narrow-string counterpart of the wide constructor above; the length is measured before
 		// construction.
-		std.fs* result = ConstructFsFromPtr(target, _Ptr, PassLength(GetStringLength(_Ptr)));
+		std.@string* result = ConstructStringFromPtr(target, _Ptr, PassLength(GetStringLength(_Ptr)));
 		return result;
 	}
 
@@ -1284,21 +1284,21 @@ internal partial class Module1
 	/// <summary>
 	/// Re-initialises the sentinel in place and returns the same container.
 	/// </summary>
-	internal static unsafe std.ic* ResetStdIc(std.ic* container)
+	internal static unsafe std.list* ResetList(std.list* container)
 	{
-		InitSentinel((std.ez*)container);
-		std.ic* result;
+		InitSentinel((std.list_val*)container);
+		std.list* result;
 
 		result = container;
 		return result;
 	}
 
 	/// <summary>
-	/// Reads the sentinel through the same layout that ResetStdIc initialises.
+	/// Reads the sentinel through the same layout that ResetList initialises.
 	/// </summary>
-	internal static unsafe std.ie* GetStdIeFromIc(std.ic* container)
+	internal static unsafe std.list_node* GetListSentinel(std.list* container)
 	{
-		return GetSentinelPointer((std.ez*)container);
+		return GetSentinelPointer((std.list_val*)container);
 	}
 
 	/// <summary>
@@ -1347,114 +1347,114 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueHj(boost.optional_detail.hj* optional)
+	internal static unsafe bool HasValueOptionalBaseDouble(boost.optional_detail.optional_base_double* optional)
 	{
 		// Any nonzero first byte counts as engaged.
 		return *(byte*)optional != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueHk(boost.optional_detail.hk* optional)
+	internal static unsafe bool HasValueOptionalBaseInt(boost.optional_detail.optional_base_int* optional)
 	{
 		return *(byte*)optional != 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueHl(boost.optional_detail.hl* optional)
+	internal static unsafe bool HasValueOptionalBaseBool(boost.optional_detail.optional_base_bool* optional)
 	{
 		return *(byte*)optional != 0;
 	}
 
-	internal static unsafe std.fs* GetStdFsFromIl(boost.optional_detail.il* storage)
+	internal static unsafe std.@string* GetStringFromStorage(boost.optional_detail.aligned_storage_string* storage)
 	{
 		// Returns the stored string pointer; the engaged flag is not checked here.
 		return ToStringPointer(storage);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool HasValueGf(boost.optional_detail.gf* optional)
+	internal static unsafe bool HasValueOptionalBaseString(boost.optional_detail.optional_base_string* optional)
 	{
 		// Same flag-byte test as the other optional storages.
 		return *(byte*)optional != 0;
 	}
 
-	internal static unsafe std.hn* CastStdHnFromIo(std.io* container)
+	internal static unsafe std.allocator_HoleStepInfo* CastHoleStepInfoAllocatorFromVal(std.vector_val_HoleStepInfo* container)
 	{
-		return (std.hn*)container;
+		return (std.allocator_HoleStepInfo*)container;
 	}
 
-	internal static unsafe std.hn* CastStdHnFromIoAlt(std.io* container)
+	internal static unsafe std.allocator_HoleStepInfo* CastHoleStepInfoAllocatorFromValAlt(std.vector_val_HoleStepInfo* container)
 	{
-		return (std.hn*)container;
+		return (std.allocator_HoleStepInfo*)container;
 	}
 
-	internal static unsafe HoleStepInfo* AllocateHoleStepInfo(std.hn* allocator, ulong _Count)
+	internal static unsafe HoleStepInfo* AllocateHoleStepInfo(std.allocator_HoleStepInfo* allocator, ulong _Count)
 	{
-		// The element count goes through MaxElementsFor184Bytes before reaching AllocateBlock,
+		// The element count goes through SizeOf184ByteElements before reaching AllocateBlock,
 		// matching the 184-byte stride used by DeallocateHoleStepInfo.
-		return (HoleStepInfo*)AllocateBlock(MaxElementsFor184Bytes(_Count));
+		return (HoleStepInfo*)AllocateBlock(SizeOf184ByteElements(_Count));
 	}
 
-	internal static unsafe void DeallocateHoleStepInfo(std.hn* allocator, HoleStepInfo* _Ptr, ulong _Count)
+	internal static unsafe void DeallocateHoleStepInfo(std.allocator_HoleStepInfo* allocator, HoleStepInfo* _Ptr, ulong _Count)
 	{
 		// Uses 184 bytes per HoleStepInfo; for example, 3 steps free 552 bytes. The count must be
 		// the one passed to AllocateHoleStepInfo.
 		FreeBlock((void*)_Ptr, _Count * 184ul);
 	}
 
-	internal static unsafe std.ho* CastStdHoFromIp(std.ip* container)
+	internal static unsafe std.allocator_HoleStepFace* CastHoleStepFaceAllocatorFromVal(std.vector_val_HoleStepFace* container)
 	{
-		return (std.ho*)container;
+		return (std.allocator_HoleStepFace*)container;
 	}
 
-	internal static unsafe std.ho* CastStdHoFromIpAlt(std.ip* container)
+	internal static unsafe std.allocator_HoleStepFace* CastHoleStepFaceAllocatorFromValAlt(std.vector_val_HoleStepFace* container)
 	{
-		return (std.ho*)container;
+		return (std.allocator_HoleStepFace*)container;
 	}
 
-	internal static unsafe HoleStepFace* AllocateHoleStepFace(std.ho* allocator, ulong _Count)
+	internal static unsafe HoleStepFace* AllocateHoleStepFace(std.allocator_HoleStepFace* allocator, ulong _Count)
 	{
-		// Sized through MaxElementsFor144Bytes, matching the 144-byte stride in
+		// Sized through SizeOf144ByteElements, matching the 144-byte stride in
 		// DeallocateHoleStepFace.
-		return (HoleStepFace*)AllocateBlock(MaxElementsFor144Bytes(_Count));
+		return (HoleStepFace*)AllocateBlock(SizeOf144ByteElements(_Count));
 	}
 
-	internal static unsafe void DeallocateHoleStepFace(std.ho* allocator, HoleStepFace* _Ptr, ulong _Count)
+	internal static unsafe void DeallocateHoleStepFace(std.allocator_HoleStepFace* allocator, HoleStepFace* _Ptr, ulong _Count)
 	{
 		// Uses 144 bytes per HoleStepFace; for example, 4 faces free 576 bytes.
 		FreeBlock((void*)_Ptr, _Count * 144ul);
 	}
 
-	internal static unsafe std.hp* CastStdHpFromIq(std.iq* container)
+	internal static unsafe std.allocator_EdgeInfo* CastEdgeInfoAllocatorFromVal(std.vector_val_EdgeInfo* container)
 	{
-		return (std.hp*)container;
+		return (std.allocator_EdgeInfo*)container;
 	}
 
-	internal static unsafe std.hp* GetStdHpFromGlAlt(std.gl* container)
+	internal static unsafe std.allocator_EdgeInfo* GetEdgeInfoAllocatorFromVectorAlt(std.vector_EdgeInfo* container)
 	{
-		return AsHpPointer((std.iq*)container);
+		return AsEdgeInfoAllocatorPointer((std.vector_val_EdgeInfo*)container);
 	}
 
-	internal static unsafe void DeallocateEdgeInfo(std.hp* allocator, EdgeInfo* _Ptr, ulong _Count)
+	internal static unsafe void DeallocateEdgeInfo(std.allocator_EdgeInfo* allocator, EdgeInfo* _Ptr, ulong _Count)
 	{
 		// Uses 312 bytes per EdgeInfo; for example, 2 edges free 624 bytes.
 		FreeBlock((void*)_Ptr, _Count * 312ul);
 	}
 
-	internal static unsafe std.hx* CastStdHxFromIy(std.iy* container)
+	internal static unsafe std.allocator_TpOpGeometry* CastTpOpGeometryAllocatorFromVal(std.vector_val_TpOpGeometry* container)
 	{
-		return (std.hx*)container;
+		return (std.allocator_TpOpGeometry*)container;
 	}
 
-	internal static unsafe std.hx* CastStdHxFromIyAlt(std.iy* container)
+	internal static unsafe std.allocator_TpOpGeometry* CastTpOpGeometryAllocatorFromValAlt(std.vector_val_TpOpGeometry* container)
 	{
-		return (std.hx*)container;
+		return (std.allocator_TpOpGeometry*)container;
 	}
 
-	internal static unsafe TpOpGeometry* AllocateTpOpGeometry(std.hx* allocator, ulong _Count)
+	internal static unsafe TpOpGeometry* AllocateTpOpGeometry(std.allocator_TpOpGeometry* allocator, ulong _Count)
 	{
-		// Sized through MaxElementsFor72Bytes, so any matching release must use a 72-byte stride
+		// Sized through SizeOf72ByteElements, so any matching release must use a 72-byte stride
 		// with the same count.
-		return (TpOpGeometry*)AllocateBlock(MaxElementsFor72Bytes(_Count));
+		return (TpOpGeometry*)AllocateBlock(SizeOf72ByteElements(_Count));
 	}
 }
