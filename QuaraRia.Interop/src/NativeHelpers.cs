@@ -40,8 +40,7 @@ internal partial class NativeHelpers
 	internal static unsafe sbyte* GetSourceLocationFile(boost.source_location* location)
 	{
 		// Reads the first pointer-sized field of the location; the string itself is not copied.
-		sbyte* file = *(sbyte**)location;
-		return file;
+		return *(sbyte**)location;
 	}
 
 	/// <summary>
@@ -103,8 +102,7 @@ internal partial class NativeHelpers
 
 	internal static unsafe type_info* GetStlTypeInfo(boost.typeindex.stl_type_index* index)
 	{
-		type_info* info = *(type_info**)index;
-		return info;
+		return *(type_info**)index;
 	}
 
 	internal static unsafe boost._bi.list0* GetList0Self(boost._bi.list0* list)
@@ -125,23 +123,12 @@ internal partial class NativeHelpers
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsNewlineChar(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 10)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 10;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsJsonWhitespace(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
 		// Accepts exactly space, tab, line feed and carriage return. Form feed and vertical tab
 		// are rejected.
 		switch (c)
@@ -150,439 +137,185 @@ internal partial class NativeHelpers
 			case 9:
 			case 10:
 			case 13:
-				matches = 1;
-				break;
+				return true;
 			default:
-				matches = 0;
-				break;
+				return false;
 		}
-		bool result = matches != 0;
-		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsMinusSign(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 45)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 45;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsSignChar(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
 		// Accepts both '+' and '-', while IsMinusSign accepts only '-'.
 		switch (c)
 		{
 			case 43:
 			case 45:
-				matches = 1;
-				break;
+				return true;
 			default:
-				matches = 0;
-				break;
+				return false;
 		}
-		bool result = matches != 0;
-		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsDecimalPoint(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 46)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 46;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsExponentMarker(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
 		// Both 'e' and 'E' are accepted.
 		switch (c)
 		{
 			case 101:
 			case 69:
-				matches = 1;
-				break;
+				return true;
 			default:
-				matches = 0;
-				break;
+				return false;
 		}
-		bool result = matches != 0;
-		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsZeroDigit(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 48)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 48;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsDigit(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
 		// The byte cast keeps bytes 0x80 and above, which are negative as sbyte, out of the
 		// '0'..'9' range.
-		if ((byte)c >= 48 && (byte)c <= 57)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return (byte)c >= 48 && (byte)c <= 57;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsNonZeroDigit(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
 		// Excludes '0', which IsZeroDigit tests on its own.
-		if ((byte)c >= 49 && (byte)c <= 57)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return (byte)c >= 49 && (byte)c <= 57;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsQuoteChar(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 34)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 34;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsBackslash(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 92)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 92;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsSlash(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 47)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 47;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsComma(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 44)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 44;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsOpenBracket(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 91)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 91;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsCloseBracket(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 93)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 93;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsColon(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 58)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 58;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsOpenBrace(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 123)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 123;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsCloseBrace(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 125)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 125;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterA(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 97)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 97;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterB(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 98)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 98;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterE(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 101)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 101;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterF(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 102)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 102;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterL(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 108)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 108;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterN(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 110)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 110;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterR(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 114)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 114;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterS(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 115)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 115;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterT(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 116)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 116;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsLetterU(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
 	{
-		int matches;
-		if ((int)c == 117)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return c == 117;
 	}
 
 	internal static unsafe int HexDigitValue(boost.property_tree.json_parser.detail.external_ascii_superset_encoding* encoding, sbyte c)
@@ -618,38 +351,22 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe sbyte CopyUtf8Char(boost.property_tree.json_parser.detail.utf8_utf8_encoding* encoding, sbyte c)
 	{
-		sbyte result;
-
-		result = c;
-		return result;
+		return c;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsUtf8ContinuationByte(boost.property_tree.json_parser.detail.utf8_utf8_encoding* encoding, byte c)
 	{
-		int matches;
 		// Continuation bytes have 10 in their top two bits. For example, 0xA9 & 0xC0 = 0x80
 		// matches, while 0xC3 & 0xC0 = 0xC0 does not.
-		if (((byte)c & 192) == 128)
-		{
-			matches = 1;
-		}
-		else
-		{
-			matches = 0;
-		}
-		bool result = matches != 0;
-		return result;
+		return (c & 192) == 128;
 	}
 
 	internal static unsafe sbyte EncodeUtf8Continuation(boost.property_tree.json_parser.detail.utf8_utf8_encoding* encoding, uint unmasked)
 	{
-		sbyte result;
-
 		// Keeps the low six bits and sets the 10 prefix, dropping all higher bits of unmasked. For
 		// example, 0xE9 gives 0x29 | 0x80 = 0xA9.
-		result = (sbyte)(((byte)unmasked & 0x3F) | 0x80);
-		return result;
+		return (sbyte)(((byte)unmasked & 0x3F) | 0x80);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -675,46 +392,23 @@ internal partial class NativeHelpers
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool TryWriteByte(sbyte _Byte, _iobuf* _File)
 	{
-		int succeeded;
 		// fputc returns the written byte converted to unsigned char. Writing 0xFF therefore yields
 		// 255 and is not mistaken for the -1 failure value.
-		if (fputc(_Byte, _File) != -1)
-		{
-			succeeded = 1;
-		}
-		else
-		{
-			succeeded = 0;
-		}
-		bool result = succeeded != 0;
-		return result;
+		return fputc(_Byte, _File) != -1;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool TryUngetByte(sbyte* _Byte, _iobuf* _File)
 	{
-		int succeeded;
 		// The byte is widened through byte, so 0xFF is pushed back as 255. Widening the sbyte
 		// directly would give -1, which ungetc treats as EOF and refuses.
-		if (ungetc((byte)(*_Byte), _File) != -1)
-		{
-			succeeded = 1;
-		}
-		else
-		{
-			succeeded = 0;
-		}
-		bool result = succeeded != 0;
-		return result;
+		return ungetc((byte)(*_Byte), _File) != -1;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool AutoAnyAlwaysFalse(boost.foreach_detail_.auto_any_base* value)
 	{
-		bool result;
-
-		result = false;
-		return result;
+		return false;
 	}
 
 	/// <summary>
@@ -724,8 +418,7 @@ internal partial class NativeHelpers
 	internal static unsafe bool ClearBoolFlag(bool* flag)
 	{
 		*(sbyte*)flag = 0;
-		bool result = false;
-		return result;
+		return false;
 	}
 
 	/// <summary>
@@ -749,17 +442,7 @@ internal partial class NativeHelpers
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasNoValueOptionalDouble(boost.optional_double* optional)
 	{
-		int flag;
-		if (!HasValueOptionalDouble(optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return !HasValueOptionalDouble(optional);
 	}
 
 	/// <summary>
@@ -768,52 +451,29 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe double* GetOptionalDoubleValuePointer(boost.optional_double* optional)
 	{
-		double* result = GetOptionalBaseDoubleValuePointer((boost.optional_detail.optional_base_double*)optional);
-		return result;
+		return GetOptionalBaseDoubleValuePointer((boost.optional_detail.optional_base_double*)optional);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasNoValueOptionalInt(boost.optional_int* optional)
 	{
-		int flag;
-		if (!HasValueOptionalInt(optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return !HasValueOptionalInt(optional);
 	}
 
 	internal static unsafe int* GetOptionalIntValuePointer(boost.optional_int* optional)
 	{
-		int* result = GetOptionalBaseIntValuePointer((boost.optional_detail.optional_base_int*)optional);
-		return result;
+		return GetOptionalBaseIntValuePointer((boost.optional_detail.optional_base_int*)optional);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasNoValueOptionalBool(boost.optional_bool* optional)
 	{
-		int flag;
-		if (!HasValueOptionalBool(optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return !HasValueOptionalBool(optional);
 	}
 
 	internal static unsafe bool* GetOptionalBoolValuePointer(boost.optional_bool* optional)
 	{
-		bool* result = GetOptionalBaseBoolValuePointer((boost.optional_detail.optional_base_bool*)optional);
-		return result;
+		return GetOptionalBaseBoolValuePointer((boost.optional_detail.optional_base_bool*)optional);
 	}
 
 	internal static unsafe void AssignToolSearch(std.vector_OpToolSearch* target, OpToolSearch* _Val)
@@ -826,8 +486,7 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe int GetZeroSize(std.codecvt* facet)
 	{
-		int result = 0;
-		return result;
+		return 0;
 	}
 
 	/// <summary>
@@ -835,15 +494,13 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe int GetFixedSixValue(std.codecvt* facet)
 	{
-		int result = 6;
-		return result;
+		return 6;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool AlwaysFalseState(std.codecvt* facet)
 	{
-		bool result = false;
-		return result;
+		return false;
 	}
 
 	/// <summary>
@@ -851,8 +508,7 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe int ConvertMbRange(std.codecvt* facet, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, ulong _Count)
 	{
-		int result = ConvertMbRangeCore(facet, _State, _First1, _Last1, _Count);
-		return result;
+		return ConvertMbRangeCore(facet, _State, _First1, _Last1, _Count);
 	}
 
 	/// <summary>
@@ -860,31 +516,19 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe int SetMbMidPointer(std.codecvt* facet, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
 	{
-		*(sbyte**)_Mid2 = _First2;
-		int result = 3;
-		return result;
+		*_Mid2 = _First2;
+		return 3;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasNoValueOptionalString(boost.optional_string* optional)
 	{
-		int flag;
-		if (!HasValueOptionalString(optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return !HasValueOptionalString(optional);
 	}
 
 	internal static unsafe std.@string* GetOptionalStringValuePointer(boost.optional_string* optional)
 	{
-		std.@string* result = GetOptionalBaseStringValuePointer((boost.optional_detail.optional_base_string*)optional);
-		return result;
+		return GetOptionalBaseStringValuePointer((boost.optional_detail.optional_base_string*)optional);
 	}
 
 	internal static unsafe void ReleaseOptionalBaseStringValue(boost.optional_detail.optional_base_string* optional)
@@ -894,17 +538,13 @@ internal partial class NativeHelpers
 
 	internal static unsafe boost.property_tree.basic_ptree.iterator* GetPropertyTreeIterator(boost.iterators.detail.iterator_base* iterator)
 	{
-		boost.property_tree.basic_ptree.iterator* result;
-
-		result = CastIteratorBaseAlt(iterator);
-		return result;
+		return CastIteratorBaseAlt(iterator);
 	}
 
 	internal static unsafe std.ptree_value* GetPtreeValueFromIterator(boost.iterators.detail.iterator_base* iterator)
 	{
 		// The element pointer passes through CopyPtreeValue and GetPtreeValuePointer before it is returned.
-		std.ptree_value* result = CopyPtreeValue(GetPtreeValueFromIteratorBase((boost.iterators.detail.iterator_base*)CastIteratorBase(iterator)));
-		return result;
+		return CopyPtreeValue(GetPtreeValueFromIteratorBase((boost.iterators.detail.iterator_base*)CastIteratorBase(iterator)));
 	}
 
 	internal static unsafe void ReleaseHoleStepInfoVector(std.vector_HoleStepInfo* container)
@@ -955,8 +595,7 @@ internal partial class NativeHelpers
 	internal static unsafe boost.exception_detail.error_info_container* GetErrorInfoContainer(boost.exception_detail.refcount_ptr* holder)
 	{
 		// The container pointer is the holder's first field, and reading it takes no reference.
-		boost.exception_detail.error_info_container* container = *(boost.exception_detail.error_info_container**)holder;
-		return container;
+		return *(boost.exception_detail.error_info_container**)holder;
 	}
 
 	/// <summary>
@@ -967,10 +606,7 @@ internal partial class NativeHelpers
 	internal static unsafe boost.exception_detail.refcount_ptr* AssignErrorInfo(boost.exception_detail.refcount_ptr* holder, boost.exception_detail.refcount_ptr* other)
 	{
 		SetErrorInfoHolder(holder, *(boost.exception_detail.error_info_container**)other);
-		boost.exception_detail.refcount_ptr* result;
-
-		result = holder;
-		return result;
+		return holder;
 	}
 
 	internal static unsafe void ReleaseErrorInfoHolder(boost.exception_detail.refcount_ptr* holder)
@@ -996,78 +632,36 @@ internal partial class NativeHelpers
 
 	internal static unsafe std.wstring* ConstructWstringFromChar(std.wstring* target, char* _Ptr)
 	{
-		std.wstring* result = ConstructWstringFromPtr(target, _Ptr);
-		return result;
+		return ConstructWstringFromPtr(target, _Ptr);
 	}
 
 	internal static unsafe std.@string* ConstructStringFromChar(std.@string* target, sbyte* _Ptr)
 	{
-		std.@string* result = ConstructStringFromPtr(target, _Ptr);
-		return result;
+		return ConstructStringFromPtr(target, _Ptr);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasValueOptionalDouble(boost.optional_double* optional)
 	{
-		int flag;
-		if (HasValueOptionalBaseDouble((boost.optional_detail.optional_base_double*)optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return HasValueOptionalBaseDouble((boost.optional_detail.optional_base_double*)optional);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasValueOptionalInt(boost.optional_int* optional)
 	{
-		int flag;
-		if (HasValueOptionalBaseInt((boost.optional_detail.optional_base_int*)optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return HasValueOptionalBaseInt((boost.optional_detail.optional_base_int*)optional);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasValueOptionalBool(boost.optional_bool* optional)
 	{
-		int flag;
-		if (HasValueOptionalBaseBool((boost.optional_detail.optional_base_bool*)optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return HasValueOptionalBaseBool((boost.optional_detail.optional_base_bool*)optional);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasValueOptionalString(boost.optional_string* optional)
 	{
-		int flag;
-		if (HasValueOptionalBaseString((boost.optional_detail.optional_base_string*)optional))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return HasValueOptionalBaseString((boost.optional_detail.optional_base_string*)optional);
 	}
 
 	internal static unsafe void ResetOptionalBaseString(boost.optional_detail.optional_base_string* optional)
@@ -1122,8 +716,7 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe std.allocator_HoleStepInfo* AssignHoleStepInfoAllocator(std.allocator_HoleStepInfo* allocator, std.allocator_HoleStepInfo* _Al)
 	{
-		std.allocator_HoleStepInfo* result = allocator;
-		return result;
+		return allocator;
 	}
 
 	internal static unsafe std.allocator_HoleStepFace* GetHoleStepFaceAllocatorFromVector(std.vector_HoleStepFace* container)
@@ -1138,8 +731,7 @@ internal partial class NativeHelpers
 
 	internal static unsafe std.allocator_HoleStepFace* AssignHoleStepFaceAllocator(std.allocator_HoleStepFace* allocator, std.allocator_HoleStepFace* _Al)
 	{
-		std.allocator_HoleStepFace* result = allocator;
-		return result;
+		return allocator;
 	}
 
 	internal static unsafe std.allocator_EdgeInfo* GetEdgeInfoAllocatorFromVector(std.vector_EdgeInfo* container)
@@ -1149,8 +741,7 @@ internal partial class NativeHelpers
 
 	internal static unsafe std.allocator_EdgeInfo* AssignEdgeInfoAllocator(std.allocator_EdgeInfo* allocator, std.allocator_EdgeInfo* _Al)
 	{
-		std.allocator_EdgeInfo* result = allocator;
-		return result;
+		return allocator;
 	}
 
 	internal static unsafe std.allocator_TpOpGeometry* GetTpOpGeometryAllocatorFromVector(std.vector_TpOpGeometry* container)
@@ -1170,25 +761,14 @@ internal partial class NativeHelpers
 
 	internal static unsafe std.allocator_void* AssignVoidAllocator(std.allocator_void* allocator, std.allocator_void* _Al)
 	{
-		std.allocator_void* result = allocator;
-		return result;
+		return allocator;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool HasTagTwo(nlohmann.json_abi_v3_11_2.basic_json* json)
 	{
-		int flag;
 		// Only the first byte of the json value is examined, and 2 is the only value that matches.
-		if (*(byte*)json == 2)
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return *(byte*)json == 2;
 	}
 
 	/// <summary>
@@ -1220,24 +800,21 @@ internal partial class NativeHelpers
 
 	internal static unsafe sbyte* CopyStringPointer(sbyte* _Val)
 	{
-		sbyte* result = GetSbytePointer(_Val);
-		return result;
+		return GetSbytePointer(_Val);
 	}
 
 	internal static unsafe std.wstring* ConstructWstringFromPtr(std.wstring* target, char* _Ptr)
 	{
 		// The length is measured on _Ptr first and passed to the overload that takes an explicit
 		// length.
-		std.wstring* result = ConstructWstringFromPtr(target, _Ptr, PassLength(GetWideStringLength(_Ptr)));
-		return result;
+		return ConstructWstringFromPtr(target, _Ptr, PassLength(GetWideStringLength(_Ptr)));
 	}
 
 	internal static unsafe std.@string* ConstructStringFromPtr(std.@string* target, sbyte* _Ptr)
 	{
 		// Narrow-string counterpart of the wide constructor above; the length is measured before
 		// construction.
-		std.@string* result = ConstructStringFromPtr(target, _Ptr, PassLength(GetStringLength(_Ptr)));
-		return result;
+		return ConstructStringFromPtr(target, _Ptr, PassLength(GetStringLength(_Ptr)));
 	}
 
 	internal static unsafe int GetMetaValue(int* _Meta)
@@ -1250,16 +827,7 @@ internal partial class NativeHelpers
 		}
 		else
 		{
-			int flag;
-			if (GetNegativeOne() == 0)
-			{
-				flag = 1;
-			}
-			else
-			{
-				flag = 0;
-			}
-			result = flag;
+			result = GetNegativeOne() == 0 ? 1 : 0;
 		}
 		return result;
 	}
@@ -1267,18 +835,8 @@ internal partial class NativeHelpers
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool CharsEqual(sbyte* _Left, sbyte* _Right)
 	{
-		int flag;
 		// Compares the single characters the pointers address, not whole strings.
-		if ((int)(*_Left) == (int)(*_Right))
-		{
-			flag = 1;
-		}
-		else
-		{
-			flag = 0;
-		}
-		bool result = flag != 0;
-		return result;
+		return *_Left == *_Right;
 	}
 
 	/// <summary>
@@ -1287,10 +845,7 @@ internal partial class NativeHelpers
 	internal static unsafe std.list* ResetList(std.list* container)
 	{
 		InitSentinel((std.list_val*)container);
-		std.list* result;
-
-		result = container;
-		return result;
+		return container;
 	}
 
 	/// <summary>
@@ -1307,43 +862,34 @@ internal partial class NativeHelpers
 	/// </summary>
 	internal static unsafe void DeallocateIg(std.ig* _Al, nlohmann.json_abi_v3_11_2.ih* _Ptr, ulong _Count)
 	{
-		FreeBlock((void*)_Ptr, _Count * 40ul);
+		FreeBlock(_Ptr, _Count * 40ul);
 	}
 
 	internal static unsafe std.ig* GetIgSelf(std.ig* allocator)
 	{
-		std.ig* result;
-
-		result = allocator;
-		return result;
+		return allocator;
 	}
 
 	internal static unsafe void DeallocateIi(std.ii* _Al, NativeLinkRecord* _Ptr, ulong _Count)
 	{
 		// Uses 24 bytes per NativeLinkRecord; for example, 10 records free 240 bytes.
-		FreeBlock((void*)_Ptr, _Count * 24ul);
+		FreeBlock(_Ptr, _Count * 24ul);
 	}
 
 	internal static unsafe std.ii* GetIiSelf(std.ii* allocator)
 	{
-		std.ii* result;
-
-		result = allocator;
-		return result;
+		return allocator;
 	}
 
 	internal static unsafe void DeallocateIj(std.ij* _Al, std.ik* _Ptr, ulong _Count)
 	{
 		// Uses 16 bytes per element; for example, 5 elements free 80 bytes.
-		FreeBlock((void*)_Ptr, _Count * 16ul);
+		FreeBlock(_Ptr, _Count * 16ul);
 	}
 
 	internal static unsafe std.ij* GetIjSelf(std.ij* allocator)
 	{
-		std.ij* result;
-
-		result = allocator;
-		return result;
+		return allocator;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1399,7 +945,7 @@ internal partial class NativeHelpers
 	{
 		// Uses 184 bytes per HoleStepInfo; for example, 3 steps free 552 bytes. The count must be
 		// the one passed to AllocateHoleStepInfo.
-		FreeBlock((void*)_Ptr, _Count * 184ul);
+		FreeBlock(_Ptr, _Count * 184ul);
 	}
 
 	internal static unsafe std.allocator_HoleStepFace* CastHoleStepFaceAllocatorFromVal(std.vector_val_HoleStepFace* container)
@@ -1422,7 +968,7 @@ internal partial class NativeHelpers
 	internal static unsafe void DeallocateHoleStepFace(std.allocator_HoleStepFace* allocator, HoleStepFace* _Ptr, ulong _Count)
 	{
 		// Uses 144 bytes per HoleStepFace; for example, 4 faces free 576 bytes.
-		FreeBlock((void*)_Ptr, _Count * 144ul);
+		FreeBlock(_Ptr, _Count * 144ul);
 	}
 
 	internal static unsafe std.allocator_EdgeInfo* CastEdgeInfoAllocatorFromVal(std.vector_val_EdgeInfo* container)
@@ -1438,7 +984,7 @@ internal partial class NativeHelpers
 	internal static unsafe void DeallocateEdgeInfo(std.allocator_EdgeInfo* allocator, EdgeInfo* _Ptr, ulong _Count)
 	{
 		// Uses 312 bytes per EdgeInfo; for example, 2 edges free 624 bytes.
-		FreeBlock((void*)_Ptr, _Count * 312ul);
+		FreeBlock(_Ptr, _Count * 312ul);
 	}
 
 	internal static unsafe std.allocator_TpOpGeometry* CastTpOpGeometryAllocatorFromVal(std.vector_val_TpOpGeometry* container)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mastercam.IO;
 
 namespace Mastercam.IO.Interop
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mastercam.Database;
-using Mastercam.IO;
 
 namespace Mastercam.IO.Interop
 {
