@@ -15,8 +15,8 @@ namespace QuaraRia.Tests
         private static string ShippedFile(string name)
         {
             DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "002_QuaraRia", "Settings", name))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "002_QuaraRia", "Settings", name);
+            while (!File.Exists(Path.Combine(dir.FullName, "QuaraRia", "Settings", name))) dir = dir.Parent;
+            return Path.Combine(dir.FullName, "QuaraRia", "Settings", name);
         }
 
         [Fact]
