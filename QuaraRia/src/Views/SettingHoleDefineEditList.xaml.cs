@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-#nullable disable
 namespace QuaraRia.Views;
 
 public partial class SettingHoleDefineEditList : Page
@@ -26,7 +25,7 @@ public partial class SettingHoleDefineEditList : Page
   public SettingHoleDefineEditList(DrillExpressSettingsViewModel deSettingsVM)
   {
     this.InitializeComponent();
-    this.SortHoleDefinitionComboBox.SelectionChanged += new SelectionChangedEventHandler(this.SortHoleDefinitionComboBox_SelectionChanged);
+    this.SortHoleDefinitionComboBox.SelectionChanged += this.SortHoleDefinitionComboBox_SelectionChanged;
     // Reset on the incoming model before both copies are taken, so both start in registration
     // order to match the combo box default (index 0).
     deSettingsVM.HoleDefinitionVM.HoleGroupSortMode = 0;
@@ -34,14 +33,14 @@ public partial class SettingHoleDefineEditList : Page
     this.ReturnSettingsVM = new DrillExpressSettingsViewModel(deSettingsVM);
     GCDrillExpressCommonEvent.SwitchTheme<SettingHoleDefineEditList>(this, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
     this.EditSettingsVM.HoleDefinitionVM.ResetHoleDefinitionVisible();
-    this.DataContext = (object) this.EditSettingsVM;
+    this.DataContext = this.EditSettingsVM;
   }
 
   private void BackButton_Click(object sender, RoutedEventArgs e)
   {
     if (this.EditSettingsVM.HoleDefinitionVM.CheckPropertyIsDirty())
     {
-      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.SaveOrDeleteConfirmMessageBoxShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.SaveOrDeleteConfirmMessageBoxShow<SettingHoleDefineEditList>(this, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
       if (messageBoxResult == MessageBoxResult.OK)
       {
         this.SaveEditSettingsViewModel();
@@ -55,7 +54,7 @@ public partial class SettingHoleDefineEditList : Page
     // Any answer other than OK or Cancel discards the edits. ReturnSettingsVM still holds the
     // state from construction or the last save.
     DrillExpressSettingsPage page = new DrillExpressSettingsPage(this.ReturnSettingsVM);
-    this.NavigationService.Navigate((object) page);
+    this.NavigationService.Navigate(page);
   }
 
   private void AddHoleDefineButton_Click(object sender, RoutedEventArgs e)
@@ -73,7 +72,7 @@ public partial class SettingHoleDefineEditList : Page
     // Unsaved edits are offered for saving before new entries are appended to the list.
     if (this.EditSettingsVM.HoleDefinitionVM.CheckPropertyIsDirty())
     {
-      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.DrillExpressMessageBoxShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "変更確認", "編集内容が保存されていません。保存しますか？", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.DrillExpressMessageBoxShow<SettingHoleDefineEditList>(this, "変更確認", "編集内容が保存されていません。保存しますか？", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
       if (messageBoxResult == MessageBoxResult.OK)
       {
         this.SaveEditSettingsViewModel();
@@ -84,19 +83,17 @@ public partial class SettingHoleDefineEditList : Page
           return;
       }
     }
-    MessageBoxResult messageBoxResult1 = GCDrillExpressCommonEvent.DrillExpressMessageBoxShow<SettingHoleDefineEditList>(this, "穴形状定義追加", "穴形状解析を実行して未定義の穴形状定義を追加します。\nよろしいですか？", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (messageBoxResult1 != MessageBoxResult.OK)
+    MessageBoxResult addConfirmResult = GCDrillExpressCommonEvent.DrillExpressMessageBoxShow<SettingHoleDefineEditList>(this, "穴形状定義追加", "穴形状解析を実行して未定義の穴形状定義を追加します。\nよろしいですか？", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (addConfirmResult != MessageBoxResult.OK)
       return;
     // Clears any geometry selection before the model is saved and analysed.
     SelectionManager.UnselectAllGeometry();
     // The save prompt appears only when the Mastercam file database has changed. Null (unchanged)
     // goes straight on, true goes on only if the save succeeds, and false aborts the analysis.
-    bool? nullable = !GlobalFunctionCLI.CheckFileDBChangedCLI() ? new bool?() : GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "Mastercamファイルの変更", 0, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (nullable.HasValue)
+    bool? saveResult = !GlobalFunctionCLI.CheckFileDBChangedCLI() ? null : GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "Mastercamファイルの変更", 0, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (saveResult.HasValue)
     {
-      bool? flag = nullable;
-      bool flag1 = true;
-      if (flag.GetValueOrDefault() == flag1 & flag.HasValue)
+      if (saveResult == true)
       {
         if (!FileManager.Save())
           return;
@@ -113,10 +110,10 @@ public partial class SettingHoleDefineEditList : Page
     // Analysis fills the hole groups and tool planes. The assignment step then marks groups with
     // no matching definition as NoAssign.
     AnalysisHoleGroupsModel.AnalyzeCylinderModelAndToolPlane(this.EditSettingsVM.GCDrillConfig.SearchHoleSettings, ref analyzedHoleGroupList, ref tlPlaneList);
-    MessageList.Add(new LogString(string.Format("{0}パターンの{1}を検出", (object) analyzedHoleGroupList.HoleGroups.Count, (object) "穴グループ"), false));
+    MessageList.Add(new LogString(string.Format("{0}パターンの{1}を検出", analyzedHoleGroupList.HoleGroups.Count, "穴グループ"), false));
     execOperationVM.TlPlaneList = tlPlaneList;
     HoleAssignOperationModel.AssignOperationModel(this.EditSettingsVM, analyzedHoleGroupList, tlPlaneList, ref execOperationVM);
-    List<DefineHole> source = new List<DefineHole>();
+    List<DefineHole> addedDefinitions = new List<DefineHole>();
     foreach (HoleGroupAssignSolidViewModel groupAssignSolidViewModel in execOperationVM.HoleGrp_AssignTree)
     {
       foreach (HoleGroupAssignPlaneViewModel sldPlane in groupAssignSolidViewModel.SldPlaneList)
@@ -126,7 +123,7 @@ public partial class SettingHoleDefineEditList : Page
           if (planeHole.HoleAssignMode == EnumHoleAssignMode.NoAssign)
           {
             DefineHole unDefine = new DefineHole();
-            int index1 = 0;
+            int stepId = 0;
             // Only the first geometry of the group supplies the step layout. Step ids run from 1.
             foreach (HoleStepInfoAssign holeStepInfoAssign in planeHole.HoleGeometries[0].HoleSteps)
             {
@@ -139,7 +136,7 @@ public partial class SettingHoleDefineEditList : Page
                 defineStep.step_is_cone = true;
               if (Math.Abs(holeStepInfoAssign.Taper_Angle - 45.0) < 1E-06)
                 defineStep.step_shape_type = "chamfer";
-              defineStep.step_id = ++index1;
+              defineStep.step_id = ++stepId;
               DefineRange range0 = new DefineRange();
               DefineRange range1 = new DefineRange();
               // Each step gets one empty range for its feature and one for its chamfer cycle.
@@ -156,46 +153,46 @@ public partial class SettingHoleDefineEditList : Page
             // Groups without steps produce no definition.
             if (unDefine.HoleStepCount > 0)
             {
-              bool flag = false;
-              foreach (DefineHole defineHole in source)
+              bool isDuplicate = false;
+              foreach (DefineHole defineHole in addedDefinitions)
               {
                 if (unDefine.HoleStepCount == defineHole.HoleStepCount)
                 {
-                  int index2 = 0;
+                  int stepIndex = 0;
                   // A candidate is kept only if no collected definition matches it on step count,
                   // colour and the cone flags of the steps compared. The first match ends the
                   // search.
-                  while (index2 < defineHole.HoleStepCount)
+                  while (stepIndex < defineHole.HoleStepCount)
                   {
                     if (unDefine.hole_color == defineHole.hole_color)
                     {
-                      if (unDefine.hole_step[index2].step_is_cone == defineHole.hole_step[index2].step_is_cone)
-                        flag = true;
+                      if (unDefine.hole_step[stepIndex].step_is_cone == defineHole.hole_step[stepIndex].step_is_cone)
+                        isDuplicate = true;
                       else
                       {
-                        flag = false;
+                        isDuplicate = false;
                         break;
                       }
                     }
-                    ++index2;
+                    ++stepIndex;
                   }
                 }
-                if (flag)
+                if (isDuplicate)
                   break;
               }
-              if (!flag)
+              if (!isDuplicate)
               {
                 // Numbered within this run only. The third kept candidate is named with 3,
                 // whatever names already exist.
-                unDefine.hole_comment = "追加穴形状定義 " + ((object) (source.Count + 1)).ToString();
-                source.Add(unDefine);
+                unDefine.hole_comment = "追加穴形状定義 " + (addedDefinitions.Count + 1).ToString();
+                addedDefinitions.Add(unDefine);
               }
             }
           }
         }
       }
     }
-    foreach (DefineHole defineHole in source)
+    foreach (DefineHole defineHole in addedDefinitions)
     {
       // Appended after existing entries. With 10 existing, two new ones get ids 11 and 12.
       defineHole.hole_id = this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList.Count + 1;
@@ -203,14 +200,14 @@ public partial class SettingHoleDefineEditList : Page
       this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList.Add(defineHole);
     }
     this.EditSettingsVM.HoleDefinitionVM.SortHoleDefinition();
-    if (source.Count > 0)
+    if (addedDefinitions.Count > 0)
     {
-      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "穴形状定義の追加が完了しました", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-      MessageList.Add(new LogString(source.Count.ToString() + "種類の穴形状定義を追加", false));
+      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>(this, "穴形状定義の追加が完了しました", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      MessageList.Add(new LogString(addedDefinitions.Count.ToString() + "種類の穴形状定義を追加", false));
     }
     else
     {
-      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "未定義の穴形状はありませんでした", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>(this, "未定義の穴形状はありませんでした", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
       MessageList.Add(new LogString("未定義の穴形状はありませんでした", false));
     }
     MessageList.Add(new LogString("", false));
@@ -221,7 +218,7 @@ public partial class SettingHoleDefineEditList : Page
   {
     if (this.EditSettingsVM.HoleDefinitionVM.CheckPropertyIsDirty())
     {
-      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.SaveOrDeleteConfirmMessageBoxShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      MessageBoxResult messageBoxResult = GCDrillExpressCommonEvent.SaveOrDeleteConfirmMessageBoxShow<SettingHoleDefineEditList>(this, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
       if (messageBoxResult == MessageBoxResult.OK)
       {
         this.SaveEditSettingsViewModel();
@@ -238,19 +235,17 @@ public partial class SettingHoleDefineEditList : Page
     this.EditSettingsVM.HoleDefinitionVM.DefHole = dataContext;
     this.ReturnSettingsVM = new DrillExpressSettingsViewModel(this.EditSettingsVM);
     SettingHoleDefinitionPage page = new SettingHoleDefinitionPage(this.ReturnSettingsVM);
-    this.NavigationService.Navigate((object) page);
+    this.NavigationService.Navigate(page);
   }
 
   private void DefineHoleCopyButton_Click(object sender, RoutedEventArgs e)
   {
     Button button = (Button) sender;
-    bool? nullable = GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "選択した穴形状定義", 1, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (!nullable.HasValue)
+    bool? dialogResult = GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "選択した穴形状定義", 1, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (!dialogResult.HasValue)
       return;
-    bool? flag = nullable;
-    bool flag1 = true;
     // Only an explicit true continues. Null (closed) and false both stop.
-    if (!(flag.GetValueOrDefault() == flag1 & flag.HasValue))
+    if (dialogResult != true)
       return;
     DefineHole dataContext = (DefineHole) button.DataContext;
     DefineHole define = new DefineHole(dataContext);
@@ -261,12 +256,10 @@ public partial class SettingHoleDefineEditList : Page
   {
     Button button = (Button) sender;
     DefineHole dataContext = (DefineHole) button.DataContext;
-    bool? nullable = GCDrillExpressCommonEvent.DeleteConfirmDialobShow<SettingHoleDefineEditList>(this, "選択した穴形状定義", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (!nullable.HasValue)
+    bool? dialogResult = GCDrillExpressCommonEvent.DeleteConfirmDialobShow<SettingHoleDefineEditList>(this, "選択した穴形状定義", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (!dialogResult.HasValue)
       return;
-    bool? flag = nullable;
-    bool flag1 = true;
-    if (!(flag.GetValueOrDefault() == flag1 & flag.HasValue))
+    if (dialogResult != true)
       return;
     DefineHole defineHole = new DefineHole();
     // Looked up by hole_id. If no id matches, a new empty DefineHole is passed to
@@ -284,13 +277,13 @@ public partial class SettingHoleDefineEditList : Page
 
   private void AllHoleGroupCheckBox_Cheked(object sender, RoutedEventArgs e)
   {
-    foreach (HoleDefGroup holeDefGroup in (Collection<HoleDefGroup>) this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList)
+    foreach (HoleDefGroup holeDefGroup in this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList)
       holeDefGroup.IsVisibleGroup = true;
   }
 
   private void AllHoleGroupCheckBox_Unchecked(object sender, RoutedEventArgs e)
   {
-    foreach (HoleDefGroup holeDefGroup in (Collection<HoleDefGroup>) this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList)
+    foreach (HoleDefGroup holeDefGroup in this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList)
       holeDefGroup.IsVisibleGroup = false;
   }
 
@@ -317,40 +310,23 @@ public partial class SettingHoleDefineEditList : Page
   /// </summary>
   private bool? UpdateAllHoleGroupCheckBox<T>(ObservableCollection<T> items, string propertyName)
   {
-    bool? nullable;
-    if (items != null && ((IEnumerable<T>) items).All<T>((Func<T, bool>) (item =>
+    bool? allChecked;
+    if (items != null && items.All(item => (bool?) item.GetType().GetProperty(propertyName).GetValue(item) == false))
+      allChecked = false;
+    else if (items != null && items.Any(item => (bool?) item.GetType().GetProperty(propertyName).GetValue(item) != true))
     {
-      bool? nullable1 = (bool?) item.GetType().GetProperty(propertyName).GetValue((object) item);
-      bool flag = false;
-      return nullable1.GetValueOrDefault() == flag & nullable1.HasValue;
-    })))
-      nullable = new bool?(false);
-    else if (items != null && ((IEnumerable<T>) items).Any<T>((Func<T, bool>) (item =>
-    {
-      bool? nullable2 = (bool?) item.GetType().GetProperty(propertyName).GetValue((object) item);
-      bool flag = true;
-      return !(nullable2.GetValueOrDefault() == flag & nullable2.HasValue);
-    })))
-    {
-      nullable = new bool?();
+      allChecked = null;
     }
     else
     {
-      bool? nullable3;
       if (items == null)
       {
-        nullable3 = new bool?();
+        allChecked = null;
       }
       else
-        nullable3 = new bool?(((IEnumerable<T>) items).All<T>((Func<T, bool>) (item =>
-        {
-          bool? nullable5 = (bool?) item.GetType().GetProperty(propertyName).GetValue((object) item);
-          bool flag = true;
-          return nullable5.GetValueOrDefault() == flag & nullable5.HasValue;
-        })));
-      nullable = nullable3;
+        allChecked = items.All(item => (bool?) item.GetType().GetProperty(propertyName).GetValue(item) == true);
     }
-    return nullable;
+    return allChecked;
   }
 
   private void SortHoleGroupComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -362,17 +338,17 @@ public partial class SettingHoleDefineEditList : Page
   private void AddHoleDefinitionGroup_Click(object sender, RoutedEventArgs e)
   {
     Button elOrigin = (Button) sender;
-    Window window = MainView.FindParentWindow((FrameworkElement) this);
-    Border element = new Border();
-    element.Style = (Style) this.FindResource((object) "GeneralDialogOverlayBorderStyle");
+    Window window = MainView.FindParentWindow(this);
+    Border overlayBorder = new Border();
+    overlayBorder.Style = (Style) this.FindResource("GeneralDialogOverlayBorderStyle");
     // The window's content must be a Grid, or this cast throws. The overlay is added as its last
     // child so it covers the window while the dialog is open.
     Grid content = (Grid) window.Content;
-    content.Children.Add((UIElement) element);
+    content.Children.Add(overlayBorder);
     HoleDefGroup newgroup = new HoleDefGroup();
     DialogSettingHoleGroupName holeGroupName = new DialogSettingHoleGroupName(this.EditSettingsVM, newgroup);
     holeGroupName.Owner = window;
-    Point point = elOrigin.TransformToAncestor((Visual) this).Transform(new Point(0.0, 0.0));
+    Point point = elOrigin.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
     double x = point.X;
     double y = point.Y;
     double left = window.Left;
@@ -381,49 +357,43 @@ public partial class SettingHoleDefineEditList : Page
     // Places the dialog at the button's offset within the page plus the window origin, 32 px
     // lower.
     holeGroupName.Top = top + y + 32.0;
-    bool? nullable = holeGroupName.ShowDialog();
-    bool flag = true;
-    if (nullable.GetValueOrDefault() == flag & nullable.HasValue)
+    if (holeGroupName.ShowDialog() == true)
       this.EditSettingsVM.HoleDefinitionVM.AddGroup(holeGroupName.SetHoleGroup);
     // Removed whatever the dialog result, so the overlay never outlives the dialog.
-    content.Children.Remove((UIElement) element);
+    content.Children.Remove(overlayBorder);
   }
 
   private void HoleGroupEdit_Click(object sender, RoutedEventArgs e)
   {
     Button button = (Button) sender;
     HoleDefGroup dataContext = (HoleDefGroup) button.DataContext;
-    Window window = MainView.FindParentWindow((FrameworkElement) this);
-    Border element = new Border();
-    element.Style = (Style) this.FindResource((object) "GeneralDialogOverlayBorderStyle");
+    Window window = MainView.FindParentWindow(this);
+    Border overlayBorder = new Border();
+    overlayBorder.Style = (Style) this.FindResource("GeneralDialogOverlayBorderStyle");
     Grid content = (Grid) window.Content;
-    content.Children.Add((UIElement) element);
+    content.Children.Add(overlayBorder);
     DialogSettingHoleGroupName holeGroupName = new DialogSettingHoleGroupName(this.EditSettingsVM, dataContext);
     holeGroupName.Owner = window;
-    Point point = button.TransformToAncestor((Visual) this).Transform(new Point(0.0, 0.0));
+    Point point = button.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
     double x = point.X;
     double y = point.Y;
     double left = window.Left;
     double top = window.Top;
     holeGroupName.Left = left + x;
     holeGroupName.Top = top + y + 32.0;
-    bool? nullable = holeGroupName.ShowDialog();
-    bool flag = true;
-    if (nullable.GetValueOrDefault() == flag & nullable.HasValue)
+    if (holeGroupName.ShowDialog() == true)
       this.EditSettingsVM.HoleDefinitionVM.EditGroup(holeGroupName.SetHoleGroup);
-    content.Children.Remove((UIElement) element);
+    content.Children.Remove(overlayBorder);
   }
 
   private void HoleGroupDelete_Click(object sender, RoutedEventArgs e)
   {
     Button button = (Button) sender;
     HoleDefGroup dataContext = (HoleDefGroup) button.DataContext;
-    bool? nullable = GCDrillExpressCommonEvent.DeleteConfirmDialobShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "選択した穴定義グループ", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (!nullable.HasValue)
+    bool? dialogResult = GCDrillExpressCommonEvent.DeleteConfirmDialobShow<SettingHoleDefineEditList>(this, "選択した穴定義グループ", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (!dialogResult.HasValue)
       return;
-    bool? flag = nullable;
-    bool flag1 = true;
-    if (!(flag.GetValueOrDefault() == flag1 & flag.HasValue))
+    if (dialogResult != true)
       return;
     this.EditSettingsVM.HoleDefinitionVM.DeleteGroup(dataContext);
   }
@@ -438,9 +408,7 @@ public partial class SettingHoleDefineEditList : Page
     // sort or filter, the shown order is not the stored order that Drop renumbers.
     if (comboBox.SelectedIndex == 0)
     {
-      bool? isChecked = this.AllHoleGroupCheckBox.IsChecked;
-      bool flag = true;
-      if (isChecked.GetValueOrDefault() == flag & isChecked.HasValue)
+      if (this.AllHoleGroupCheckBox.IsChecked == true)
       {
         this.HoleDefinitionListBox.AllowDrop = true;
         return;
@@ -454,32 +422,30 @@ public partial class SettingHoleDefineEditList : Page
     // Auto-scrolls only while a ListBoxItem is being dragged.
     if (!e.Data.GetDataPresent(typeof (ListBoxItem)))
       return;
-    ListBox optionalFunc = sender as ListBox;
-    GCDrillExpressCommonEvent.ListBoxScrollToVerticalOffset<ListBox>(optionalFunc, e);
+    ListBox listBox = sender as ListBox;
+    GCDrillExpressCommonEvent.ListBoxScrollToVerticalOffset<ListBox>(listBox, e);
   }
 
   private void HoleDefinitionListView_Drop(object sender, DragEventArgs e)
   {
-    int num = 0;
+    int holeId = 0;
     // Rewrites hole_id as 1..N in collection order. Five entries get ids 1 to 5 however they were
     // numbered before.
-    foreach (DefineHole holeDefinition in (Collection<DefineHole>) this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList)
+    foreach (DefineHole holeDefinition in this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList)
     {
-      ++num;
-      holeDefinition.hole_id = num;
+      ++holeId;
+      holeDefinition.hole_id = holeId;
     }
     this.EditSettingsVM.HoleDefinitionVM.SortHoleDefinition();
-    this.HoleDefinitionListBox.SelectedItem = (object) null;
+    this.HoleDefinitionListBox.SelectedItem = null;
   }
 
   private void SaveHoleDefinitionList_Click(object sender, RoutedEventArgs e)
   {
-    bool? nullable = GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "穴属性定義", 0, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
-    if (!nullable.HasValue)
+    bool? dialogResult = GCDrillExpressCommonEvent.SaveConfirmDialobShow<SettingHoleDefineEditList>(this, "穴属性定義", 0, this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    if (!dialogResult.HasValue)
       return;
-    bool? flag = nullable;
-    bool flag1 = true;
-    if (flag.GetValueOrDefault() == flag1 & flag.HasValue)
+    if (dialogResult == true)
       this.SaveEditSettingsViewModel();
   }
 
@@ -491,8 +457,8 @@ public partial class SettingHoleDefineEditList : Page
     this.EditSettingsVM.HoleDefinitionVM.CheckColorAndStepCountOverlap();
     // Copied into new lists so the settings object does not share the observable collections still
     // bound to the page.
-    this.EditSettingsVM.GCDrillGVal.GCSettings.HoleDefGroup = new List<HoleDefGroup>((IEnumerable<HoleDefGroup>) this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList);
-    this.EditSettingsVM.GCDrillGVal.GCSettings.HoleDefinition = new List<DefineHole>((IEnumerable<DefineHole>) this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList);
+    this.EditSettingsVM.GCDrillGVal.GCSettings.HoleDefGroup = new List<HoleDefGroup>(this.EditSettingsVM.HoleDefinitionVM.HoleDefGroupList);
+    this.EditSettingsVM.GCDrillGVal.GCSettings.HoleDefinition = new List<DefineHole>(this.EditSettingsVM.HoleDefinitionVM.HoleDefinitionList);
     this.EditSettingsVM.GCDrillGVal.GCSettings.definition_comment = this.EditSettingsVM.HoleDefinitionVM.holeDefComm;
     this.EditSettingsVM.TopPageVM.DefinitionComm = this.EditSettingsVM.HoleDefinitionVM.holeDefComm;
     this.EditSettingsVM.TopPageVM.IsDirty = false;
@@ -503,7 +469,7 @@ public partial class SettingHoleDefineEditList : Page
       this.EditSettingsVM.GCDrillGVal.GCSettings.WriteSettings(settingFilePath);
     // Refreshed after saving so Back returns the saved state.
     this.ReturnSettingsVM = new DrillExpressSettingsViewModel(this.EditSettingsVM);
-    GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, string.Format("{0}を保存しました", (object) "穴属性定義"), this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+    GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>(this, string.Format("{0}を保存しました", "穴属性定義"), this.EditSettingsVM.GCDrillConfig.IsDarkMode);
   }
 
   private void UpdateOpLibButton_Click(object sender, RoutedEventArgs e)
@@ -517,11 +483,11 @@ public partial class SettingHoleDefineEditList : Page
     this.EditSettingsVM.HoleDefinitionVM.SortHoleDefinition();
     if (opLibUpdate)
     {
-      GCDrillExpressCommonEvent.ErrorMessageDialogShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "Opライブラリ更新確認", "更新されているOpライブラリがあります", this.EditSettingsVM.GCDrillConfig.IsDarkMode, true);
+      GCDrillExpressCommonEvent.ErrorMessageDialogShow<SettingHoleDefineEditList>(this, "Opライブラリ更新確認", "更新されているOpライブラリがあります", this.EditSettingsVM.GCDrillConfig.IsDarkMode, true);
     }
     else
     {
-      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>((SettingHoleDefineEditList) this, "Opライブラリの更新は\nありませんでした", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
+      GCDrillExpressCommonEvent.SaveCompletedDialogShow<SettingHoleDefineEditList>(this, "Opライブラリの更新は\nありませんでした", this.EditSettingsVM.GCDrillConfig.IsDarkMode);
       // Only the no-update outcome is logged here.
       logger.Log(new LogString("Opライブラリの更新はありませんでした", true));
     }
