@@ -168,7 +168,7 @@ namespace QuaraRia.Models
 		public object Convert( object value, Type targetType, object parameter, System.Globalization.CultureInfo culture )
 		{
 			// Undefined ints give null, so nothing is shown.
-			if( value is int && Enum.IsDefined( typeof( EnumCycleType ), (int)value ) )
+			if( value is int && Enum.IsDefined( typeof( EnumCycleType ), value ) )
 			{
 				return EnumConvertHelper.GetEnumDescriptionFromInt<EnumCycleType>( (int)value );
 			}

@@ -27,7 +27,7 @@ namespace QuaraRia.Views
         private string ConfigFilePath = Models.GCDrillExpressGetFilePath.GetConfigFailePath();
 
         //Mastercamのウィンドウハンドル取得
-        IntPtr iPtrMcamHndl = (IntPtr)Mastercam.Support.UI.MastercamWindow.GetHandle().Handle;
+        IntPtr iPtrMcamHndl = Mastercam.Support.UI.MastercamWindow.GetHandle().Handle;
 
         public MainView()
         {
@@ -37,8 +37,8 @@ namespace QuaraRia.Views
             SettingsVM.GCDrillConfig = new ViewModels.GCDrillExpressConfig(ConfigFilePath);
 
             GCDrillExpressCommonEvent.SwitchTheme(this, SettingsVM.GCDrillConfig.IsDarkMode);
-            Uri DetailsPageUri = new Uri("/QuaraRia;component/Views/TopPage.xaml", UriKind.Relative);
-            MainFrame.Source = DetailsPageUri;
+            Uri topPageUri = new Uri("/QuaraRia;component/Views/TopPage.xaml", UriKind.Relative);
+            MainFrame.Source = topPageUri;
         }
 
         #region コンストラクタ(直接指定してページを表示したいとき)
@@ -211,7 +211,7 @@ namespace QuaraRia.Views
             // Sets the native owner to the host window so the thumbnail stays above it and is not
             // hidden when the host gains focus.
             WindowInteropHelper helper = new WindowInteropHelper(thumbnailWindow);
-            helper.Owner = (IntPtr)iPtrMcamHndl;
+            helper.Owner = iPtrMcamHndl;
 
             thumbnailWindow.Show();
         }
