@@ -20,7 +20,7 @@ namespace QuaraRia.Tests
                 list.OperationList.Add(new TpOperationAssign
                 {
                     OpId = list.OperationList.Count, SortedTpId = list.OperationList.Count, SldTag = v[0], SldName = "S" + v[0],
-                    HolePlane = v[1], PlaneName = "P" + v[1], ToolTypeNum = 3, UseTool = new TpUseToolInfoViewModel { ToolNum = v[2], ToolName = "T" + v[2] }
+                    HolePlane = v[1], PlaneName = "P" + v[1], ToolTypeNum = (int)MCToolType.DRILL, UseTool = new TpUseToolInfoViewModel { ToolNum = v[2], ToolName = "T" + v[2] }
                 });
             }
             return list;

@@ -37,8 +37,8 @@ namespace QuaraRia.Tests
         {
             string lib = TestHost.Folder + "pages_drill.mcam";
             var library = new OperationLibrary();
-            library.Operations.Add(new LibraryOperation { OpId = 7, GroupId = 1, GroupName = "DRILL", ToolType = 3 });
-            library.Operations.Add(new LibraryOperation { OpId = 8, GroupId = 1, GroupName = "DRILL", ToolType = 3 });
+            library.Operations.Add(new LibraryOperation { OpId = 7, GroupId = 1, GroupName = "DRILL", ToolType = (int)MCToolType.DRILL });
+            library.Operations.Add(new LibraryOperation { OpId = 8, GroupId = 1, GroupName = "DRILL", ToolType = (int)MCToolType.DRILL });
             File.WriteAllText(lib, JsonConvert.SerializeObject(library));
             string partFile = OpenPart("pages_toolpath");
             var list = new TpOperationList();
