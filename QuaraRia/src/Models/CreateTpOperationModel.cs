@@ -1671,9 +1671,9 @@ namespace QuaraRia.Models
                 case 2:
                     // In the tool-first trees the neighbour run is limited only by tool, so it may
                     // cross solids and planes.
-                    foreach (TpOperationSolidViewModel planeVM in moveToolVM.ToolSolidList)
+                    foreach (TpOperationSolidViewModel solidVM in moveToolVM.ToolSolidList)
                     {
-                        foreach (TpOperationPlaneViewModel tpPlnVM in planeVM.SldTpPlaneList)
+                        foreach (TpOperationPlaneViewModel tpPlnVM in solidVM.SldTpPlaneList)
                         {
                             foreach (TpOperationViewModel tpOpVM in tpPlnVM.PlaneTpOperationList)
                             {
@@ -2023,11 +2023,11 @@ namespace QuaraRia.Models
                 case 1:
                     foreach (TpOperationToolViewModel toolVM in moveSolidVM.SldTpToolList)
                     {
-                        foreach (TpOperationPlaneViewModel tpOpVM in toolVM.ToolPlaneList)
+                        foreach (TpOperationPlaneViewModel plnVM in toolVM.ToolPlaneList)
                         {
-                            foreach (TpOperationViewModel plnVM in tpOpVM.PlaneTpOperationList)
+                            foreach (TpOperationViewModel tpOpVM in plnVM.PlaneTpOperationList)
                             {
-                                moveOpIds.Add(plnVM.OperNumber - 1);
+                                moveOpIds.Add(tpOpVM.OperNumber - 1);
                             }
                         }
                     }
@@ -2226,7 +2226,7 @@ namespace QuaraRia.Models
         public static void CreateToolPathHoleOperation(TpOperationAssign tpOpAssgn)
         {
             Mastercam.IO.Interop.TpOperationAssignCLI copyAssgnCLI = new TpOperationAssignCLI();
-            copyAssgnCLI = TpOperationAssign.ConvertStandardAssignToCLI(tpOpAssgn);
+            copyAssgnCLI = TpOperationAssign.ConvertTpOperationAssignToCLI(tpOpAssgn);
 
             CreateToolPathCLI.CreateToolPathHoleOperationCLI(copyAssgnCLI);
         }

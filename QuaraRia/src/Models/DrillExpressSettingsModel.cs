@@ -419,14 +419,14 @@ namespace QuaraRia.Models
             mastercamVersionName = mastercamVersionName.Replace("(", "").Replace(")", "");
 
             int mastercamVersion = 0;
-            int commaIndex = mastercamVersionName.IndexOf('.');
-            if (commaIndex != -1)
+            int dotIndex = mastercamVersionName.IndexOf('.');
+            if (dotIndex != -1)
             {
-                string substring = mastercamVersionName.Substring(0, commaIndex);
+                string substring = mastercamVersionName.Substring(0, dotIndex);
 
-                if (Int32.TryParse(substring, out int num))
+                if (Int32.TryParse(substring, out int majorVersion))
                 {
-                    mastercamVersion = num;
+                    mastercamVersion = majorVersion;
                 }
             }
 

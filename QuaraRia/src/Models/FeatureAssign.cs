@@ -127,15 +127,15 @@ namespace QuaraRia.Models
                             {
                                 //Set Hole Standard Value
                                 StandardValue stdval = new StandardValue();
-                                foreach (StandardValue vce in stditem.std_table_val)
+                                foreach (StandardValue tableVal in stditem.std_table_val)
                                 {
                                     // For the chamfer cycle, StdBoolPara1 (IsExceedHole) picks
                                     // whether the finish diameter or the pre-drill diameter is
                                     // looked up in the table.
-                                    if ((stdassign.StdBoolPara1 == false && Math.Abs(stepAssgn.FinishDiam - vce.diam) < 0.00000001) ||
-                                         (stdassign.StdBoolPara1 == true && Math.Abs(stepAssgn.PredrillDiam - vce.diam) < 0.00000001))
+                                    if ((stdassign.StdBoolPara1 == false && Math.Abs(stepAssgn.FinishDiam - tableVal.diam) < 0.00000001) ||
+                                         (stdassign.StdBoolPara1 == true && Math.Abs(stepAssgn.PredrillDiam - tableVal.diam) < 0.00000001))
                                     {
-                                        stdval = new StandardValue(vce);
+                                        stdval = new StandardValue(tableVal);
                                         break;
                                     }
                                 }
@@ -571,13 +571,13 @@ namespace QuaraRia.Models
 
             String search_select = OpSelectWord;
             double hl_diam = hlstep.diamtop;
-            double hl_diam2 = 0;
+            double hl_prediam = 0;
             // For Table standards the table's diameters replace the measured step diameter; in
             // other styles the pre-drill diameter stays 0.
             if (StdAssign.StdStyle == "Table")
             {
                 hl_diam = StdAssign.Diam;
-                hl_diam2 = StdAssign.PreDrill_Diam;
+                hl_prediam = StdAssign.PreDrill_Diam;
             }
 
             if (search_select.IndexOf("pilotdrill") >= 0)
@@ -612,7 +612,7 @@ namespace QuaraRia.Models
             {
                 if (search_select.IndexOf("PREDIAM") >= 0)
                 {
-                    SearchDiam = Math.Round(hl_diam2, 3, MidpointRounding.AwayFromZero);
+                    SearchDiam = Math.Round(hl_prediam, 3, MidpointRounding.AwayFromZero);
                     SearchMethod = "PRE_DIAM";
                 }
                 else if (search_select.IndexOf("SAMEDIAM") >= 0)

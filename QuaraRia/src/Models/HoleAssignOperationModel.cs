@@ -120,7 +120,7 @@ namespace QuaraRia.Models
                     // count exactly. A 2-step hole never matches a 3-step definition.
                     if (stepNum == StepsCount)
                     {
-                        bool IsAllCone = true;
+                        bool IsTaperMatched = true;
                         /// テーパ角度許容値を満たさない穴に対しての隅肉穴定義除外
                         for (int i = 0; i < StepsCount; i++)
                         {
@@ -133,16 +133,16 @@ namespace QuaraRia.Models
                             // straight one. Any mismatch on any step drops the definition.
                             if (bStepIsCone && taper_angle < 1e-8)
                             {
-                                IsAllCone = false;
+                                IsTaperMatched = false;
                             }
 
                             if (!bStepIsCone && taper_angle >= 1e-8)
                             {
-                                IsAllCone = false;
+                                IsTaperMatched = false;
                                 continue;
                             }
                         }
-                        if (!IsAllCone)
+                        if (!IsTaperMatched)
                             continue;
 
                         HoleAssign = new HoleGroupAssignViewModel();
@@ -396,13 +396,13 @@ namespace QuaraRia.Models
             // Step numbers are checked against the step count of the first geometry only.
             int stepCount = hlgrpAssignVM.HoleGeometries[0].HoleSteps.Count;
             // %step1.diam%
-            MatchCollection matches1 = Regex.Matches(newHoleName, "%step[0-9]+.diam%");
-            MatchCollection matches2 = Regex.Matches(newHoleName, "%step[0-9]+.norm%");
-            MatchCollection matches3 = Regex.Matches(newHoleName, "%step[0-9]+.pitch%");
-            MatchCollection matches4 = Regex.Matches(newHoleName, "%step[0-9]+.width%");
-            MatchCollection matches5 = Regex.Matches(newHoleName, "%step[0-9]+.prediam%");
+            MatchCollection diamMatches = Regex.Matches(newHoleName, "%step[0-9]+.diam%");
+            MatchCollection normMatches = Regex.Matches(newHoleName, "%step[0-9]+.norm%");
+            MatchCollection pitchMatches = Regex.Matches(newHoleName, "%step[0-9]+.pitch%");
+            MatchCollection widthMatches = Regex.Matches(newHoleName, "%step[0-9]+.width%");
+            MatchCollection prediamMatches = Regex.Matches(newHoleName, "%step[0-9]+.prediam%");
             // %step?.diam 
-            foreach (Match math in matches1)
+            foreach (Match math in diamMatches)
             {
                 string val = math.Value;
                 // Placeholder step numbers are 1-based. %step2.diam% reads HoleSteps[1]. A number
@@ -428,7 +428,7 @@ namespace QuaraRia.Models
                 newHoleName = newHoleName.Replace(val, diamTop.ToString());
             }
             // %step?.norm%
-            foreach (Match math in matches2)
+            foreach (Match math in normMatches)
             {
                 string val = math.Value;
                 int indexOfStep = Int32.Parse(Regex.Match(val, "[0-9]+").Value) - 1;
@@ -442,7 +442,7 @@ namespace QuaraRia.Models
                 newHoleName = newHoleName.Replace(val, norm);
             }
             // %step?.pitch%
-            foreach (Match math in matches3)
+            foreach (Match math in pitchMatches)
             {
                 string val = math.Value;
                 int indexOfStep = Int32.Parse(Regex.Match(val, "[0-9]+").Value) - 1;
@@ -459,7 +459,7 @@ namespace QuaraRia.Models
                 newHoleName = newHoleName.Replace(val, steppitch.ToString());
             }
             // %step?.width%
-            foreach (Match math in matches4)
+            foreach (Match math in widthMatches)
             {
                 string val = math.Value;
                 int indexOfStep = Int32.Parse(Regex.Match(val, "[0-9]+").Value) - 1;
@@ -471,11 +471,11 @@ namespace QuaraRia.Models
                 // Width is the radial step, half the diameter difference. A top of 10 and a bottom
                 // of 6 give (10-6)/2 = 2.
                 double stepwidth = (hlgrpAssignVM.HoleGeometries[0].HoleSteps[indexOfStep].DiamTop - hlgrpAssignVM.HoleGeometries[0].HoleSteps[indexOfStep].DiamBtm) / 2.0;
-                double steppitch = Math.Round(stepwidth, 3, MidpointRounding.AwayFromZero);
-                newHoleName = newHoleName.Replace(val, steppitch.ToString());
+                double roundedStepwidth = Math.Round(stepwidth, 3, MidpointRounding.AwayFromZero);
+                newHoleName = newHoleName.Replace(val, roundedStepwidth.ToString());
             }
             // %step?.prediam%
-            foreach (Match math in matches5)
+            foreach (Match math in prediamMatches)
             {
                 string val = math.Value;
                 int indexOfStep = Int32.Parse(Regex.Match(val, "[0-9]+").Value) - 1;

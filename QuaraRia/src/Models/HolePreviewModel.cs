@@ -14,9 +14,7 @@ namespace QuaraRia.Models
 	public class HolePreviewModel
 	{
 		/// <summary>
-		/// Returns one entry per hole_step in order; an empty hole_step list throws at the
-		/// step-total division when it is zero... no, the loop never runs, so the result is simply
-		/// empty.
+		/// Returns one entry per hole_step in order; an empty hole_step list gives an empty result.
 		/// </summary>
 		public static List<HoleStepInfoAssign> DrawingHolePreviewInHoleDefinition(DefineHole defHole)
 		{
@@ -138,7 +136,7 @@ namespace QuaraRia.Models
 			double topPosition = 0.0;	// 先頭位置
 			double btmPosition = hlStep.StepDepth; 
 			double chamXY = 0.0;
-			double prehd36 = hlStep.StepStdValue.PreDrill_Diam / 2;
+			double preDrillRadius = hlStep.StepStdValue.PreDrill_Diam / 2;
 			double plugdia = 0.0;
 			// When the last step narrows to zero, the wall is cut where it meets the tip cone, so
 			// the tip does not overshoot the wall.
@@ -198,14 +196,14 @@ namespace QuaraRia.Models
 				// The 180 tip case adds no centre point, so the bottom stays flat.
 				if( hlStep.Tip_Angle != 180.0 ){	// 180の場合プレ穴なし
 					if( plugdia > 0.00000001 ){
-						polygonPoints.Add(new Point( -prehd36 * dPreviewRate, btmPosition * dPreviewRate));
-						polygonPoints.Add(new Point( -prehd36 * dPreviewRate, plugdia * dPreviewRate));
+						polygonPoints.Add(new Point( -preDrillRadius * dPreviewRate, btmPosition * dPreviewRate));
+						polygonPoints.Add(new Point( -preDrillRadius * dPreviewRate, plugdia * dPreviewRate));
 					}
 					// The tip apex sits at the full step depth on the centre line.
 					polygonPoints.Add(new Point( 0.0, hlStep.StepDepth * dPreviewRate));
 					if( plugdia > 0.00000001 ){
-						polygonPoints.Add(new Point( prehd36 * dPreviewRate, plugdia * dPreviewRate));
-						polygonPoints.Add(new Point( prehd36 * dPreviewRate, btmPosition * dPreviewRate));
+						polygonPoints.Add(new Point( preDrillRadius * dPreviewRate, plugdia * dPreviewRate));
+						polygonPoints.Add(new Point( preDrillRadius * dPreviewRate, btmPosition * dPreviewRate));
 					}
 				}
 			}

@@ -111,9 +111,9 @@ namespace QuaraRia.Models
             double epsilon = 1e-8; // 誤検出防止
 
             // Requires the dot product within 1e-8 of -1, e.g. (0,0,1)·(0,0,-1) = -1 gives true.
-            bool isParallel = Math.Abs(compare + 1.0) < epsilon;
+            bool isAntiParallel = Math.Abs(compare + 1.0) < epsilon;
 
-            return isParallel;
+            return isAntiParallel;
         }
 
         /// <summary>

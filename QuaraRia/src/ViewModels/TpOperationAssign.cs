@@ -131,7 +131,7 @@ namespace QuaraRia.ViewModels
         /// What the host needs to add the operation: library file, group and operation, tool, plane,
         /// and the faces and step top centre of every hole.
         /// </summary>
-        public static TpOperationAssignCLI ConvertStandardAssignToCLI(TpOperationAssign tpOpAssgn)
+        public static TpOperationAssignCLI ConvertTpOperationAssignToCLI(TpOperationAssign tpOpAssgn)
         {
             TpOperationAssignCLI opCLI = new TpOperationAssignCLI
             {

@@ -48,9 +48,9 @@ namespace QuaraRia.Views
 
             List< List< HoleGroupAssignViewModel >> list = new List< List < HoleGroupAssignViewModel >>();
 
-           foreach (HoleGroupAssignViewModel arr in ListHlAssignVM)
+           foreach (HoleGroupAssignViewModel hlAssignVM in ListHlAssignVM)
             {
-                list.Add(arr.HoleGroupAssignableList);
+                list.Add(hlAssignVM.HoleGroupAssignableList);
             }
 
             //　共通した加工穴割当を探し出し、リストcommonHoleAssignableListに格納しておく

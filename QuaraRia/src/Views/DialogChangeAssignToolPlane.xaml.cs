@@ -61,9 +61,9 @@ namespace QuaraRia.Views
 
             List<List<ToolPlaneInfo>> list = new List<List<ToolPlaneInfo>>();
 
-            foreach (HoleGroupAssignViewModel arr in listHlAssignVM)
+            foreach (HoleGroupAssignViewModel hlAssignVM in listHlAssignVM)
             {
-                list.Add(arr.ToolPlaneAssignableList);
+                list.Add(hlAssignVM.ToolPlaneAssignableList);
             }
 
             //　共通した座標系定義割当を探し出し、リストcommonToolPlaneListに格納しておく

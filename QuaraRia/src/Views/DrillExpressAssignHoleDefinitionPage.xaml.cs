@@ -438,8 +438,8 @@ namespace QuaraRia.Views
             TpPreviewLogs.Add(new LogString(""));
             TpPreviewLogs.Add(new LogString("穴属性定義の割当結果から工具の検索 開始", true));
             string toolLibFile = SettingsVM.GCDrillGVal.GCSettings.tool_library_definition;
-            string opLibFile = System.IO.Path.GetFileName(toolLibFile);
-            TpPreviewLogs.Add(new LogString("工具ライブラリ：" + opLibFile, false));
+            string toolLibFileName = System.IO.Path.GetFileName(toolLibFile);
+            TpPreviewLogs.Add(new LogString("工具ライブラリ：" + toolLibFileName, false));
             TpPreviewLogs.Add(new LogString(""));
             List<UpdatedOpLibInfo> updatedOpLibInfos = CreateTpOperationModel.CheckOpLibUpdate(SettingsVM, ExecOperationVM.HoleGrp_AssignTree);
             //穴属性定義を変更した結果，更新された工具ライブラリ定義が存在する場合は一覧ダイアログを表示し，キャンセルされたら中断する
@@ -615,8 +615,8 @@ namespace QuaraRia.Views
                 // A geometry checkbox updates its group, then the plane, then the solid, in that
                 // order, because each parent state is computed from the level below it.
                 case "HlGeoTpCreateCheckBox":
-                    HoleGroupAssignViewModel holeGeometryAssignVM = ((FrameworkElement)thisExpander.Header).DataContext as HoleGroupAssignViewModel;
-                    holeGeometryAssignVM.IsHlGrpTpCreateChecked = UpdateTpCreateCheckBox(holeGeometryAssignVM.HoleGeometries, nameof(HoleGeometryAssign.IsHlGeoTpCreateChecked));
+                    HoleGroupAssignViewModel hlGrpAssignVM = ((FrameworkElement)thisExpander.Header).DataContext as HoleGroupAssignViewModel;
+                    hlGrpAssignVM.IsHlGrpTpCreateChecked = UpdateTpCreateCheckBox(hlGrpAssignVM.HoleGeometries, nameof(HoleGeometryAssign.IsHlGeoTpCreateChecked));
                     thisExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(thisExpander);
                     pnlAssignVM = ((FrameworkElement)thisExpander.Header).DataContext as HoleGroupAssignPlaneViewModel;
                     pnlAssignVM.IsPlnTpCreateChecked = UpdateTpCreateCheckBox(pnlAssignVM.PlaneHoleList, nameof(HoleGroupAssignViewModel.IsHlGrpTpCreateChecked));
@@ -647,9 +647,9 @@ namespace QuaraRia.Views
                     TpCreateCheckBox_CheckChanged(sldExpander);
                     break;
                 case "HlGrpLevelExpander":
-                    HoleGroupAssignViewModel holeGeometryAssignVM = ((FrameworkElement)expander.Header).DataContext as HoleGroupAssignViewModel;
-                    bool? isHlGrpTpCreateChecked = UpdateTpCreateCheckBox(holeGeometryAssignVM.HoleGeometries, nameof(HoleGeometryAssign.IsHlGeoTpCreateChecked));
-                    holeGeometryAssignVM.IsHlGrpTpCreateChecked = isHlGrpTpCreateChecked;
+                    HoleGroupAssignViewModel hlGrpAssignVM = ((FrameworkElement)expander.Header).DataContext as HoleGroupAssignViewModel;
+                    bool? isHlGrpTpCreateChecked = UpdateTpCreateCheckBox(hlGrpAssignVM.HoleGeometries, nameof(HoleGeometryAssign.IsHlGeoTpCreateChecked));
+                    hlGrpAssignVM.IsHlGrpTpCreateChecked = isHlGrpTpCreateChecked;
                     Expander pnlExpander = VisualTreeHelperWrapper.FindVisualParent<Expander>(expander);
                     TpCreateCheckBox_CheckChanged(pnlExpander);
                     break;
@@ -679,7 +679,7 @@ namespace QuaraRia.Views
             //ここまで到達したら全ての子要素がチェックONになっている
             else
             {
-                parentIsChecked = (bool?)(itemVMs?.All(item => (bool?)item.GetType().GetProperty(propertyName).GetValue(item) == true));
+                parentIsChecked = itemVMs?.All(item => (bool?)item.GetType().GetProperty(propertyName).GetValue(item) == true);
             }
             return parentIsChecked;
         }

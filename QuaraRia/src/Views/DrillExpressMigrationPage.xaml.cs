@@ -218,11 +218,11 @@ namespace QuaraRia.Views
             {
                 // Both searches are recursive, so files in subfolders are backed up with their
                 // relative layout kept.
-                string[] HoleExtensions = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.hldef", SearchOption.AllDirectories);
-                string[] SortExtensions = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.srtdef", SearchOption.AllDirectories);
+                string[] HoleFiles = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.hldef", SearchOption.AllDirectories);
+                string[] SortFiles = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.srtdef", SearchOption.AllDirectories);
                 // Sort files alone are not backed up; at least one hole definition file is
                 // required.
-                if (HoleExtensions.Length == 0)
+                if (HoleFiles.Length == 0)
                 {
                     GCDrillExpressCommonEvent.ErrorMessageDialogShow<DrillExpressMigrationPage>(this, "設定ファイル移行", "移行元フォルダに穴属性定義ファイルがありません\nバックアップ処理を中断します", EditSettingsVM.GCDrillConfig.IsDarkMode, true);
                     return;
@@ -238,8 +238,8 @@ namespace QuaraRia.Views
                 int MCamVersion = version.Major;
 
                 // 正規表現のパターンを定義
-                string pattern1 = @"C:\\Users\\Public\\Documents\\Shared Mastercam 20\d{2}\\(.*)";
-                string pattern2 = @"Shared Mastercam 20\d{2}";
+                string sharedMcamPathPattern = @"C:\\Users\\Public\\Documents\\Shared Mastercam 20\d{2}\\(.*)";
+                string sharedMcamFolderPattern = @"Shared Mastercam 20\d{2}";
                 string MCamDir = "Shared Mastercam " + MCamVersion;
                 string MCamPath = @"C:\Users\Public\Documents\" + MCamDir + "\\";
 
@@ -255,11 +255,11 @@ namespace QuaraRia.Views
                 string destSettingsPath = "";
 
                 // SrcDirに"Shared Mastercam 20XX"の形式で、XX部分が任意の数字情報が含まれるかを確認
-                Match match = Regex.Match(SrcDir, pattern1);
+                Match match = Regex.Match(SrcDir, sharedMcamPathPattern);
                 // Computed before the success check; on no match Value is empty, LastIndexOf
                 // returns -1 and the offset is only used if the match succeeded. For "...\Shared
                 // Mastercam 2025\Lantedor\" the offset points just past "2025\".
-                int indexOffset = (match.Value.LastIndexOf("Shared Mastercam 20")) + ("Shared Mastercam 20XX" + "\\".ToString()).Length;
+                int indexOffset = (match.Value.LastIndexOf("Shared Mastercam 20")) + ("Shared Mastercam 20XX" + "\\").Length;
                 if (match.Success)
                 {
                     relativePath = SrcDir.Substring(indexOffset); // インデックスをオフセット分だけずらす
@@ -281,7 +281,7 @@ namespace QuaraRia.Views
                 // same.
                 HashSet<string> HoleAndSortFilePathList = new HashSet<string>();
 
-                foreach (string holeFile in HoleExtensions)
+                foreach (string holeFile in HoleFiles)
                 {
                     LogList.Add(new LogString("----- 穴属性定義ファイル：" + holeFile + " -----", false));
                     GCDrillExpressSettings GCDrillSetting = new GCDrillExpressSettings();
@@ -317,8 +317,8 @@ namespace QuaraRia.Views
                     string dstOPLibFolderPath = "";
 
                     // 正規表現で、穴属性定義のオペレーションライブラリパスがC:\Users\Public\Documents\Shared Mastercam 20XX\で始まり、XXが数字という条件を満たすか確認し、条件を満たしたら、バックアップ用フォルダにもSrcDirと同じオペレーションライブラリフォルダ以下のフォルダを作り保存
-                    Match opLibMatch = Regex.Match(srcOPLibFolderPath, pattern1);
-                    Match opLibSharedMCamMatch = Regex.Match(srcOPLibFolderPath, pattern2);
+                    Match opLibMatch = Regex.Match(srcOPLibFolderPath, sharedMcamPathPattern);
+                    Match opLibSharedMCamMatch = Regex.Match(srcOPLibFolderPath, sharedMcamFolderPattern);
                     if (opLibMatch.Success && opLibSharedMCamMatch.Success)
                     {
                         // Unlike the settings files, the library keeps its own year folder name,
@@ -337,7 +337,7 @@ namespace QuaraRia.Views
                     HashSet<string> copiedOpLibPathlist = new HashSet<string> { };
                     GCDrillFileOperation.CopyAllFilesAndDirectories(srcOPLibFolderPath, dstOPLibFolderPath, ref copiedOpLibPathlist );
                 }
-                foreach (string sortFile in SortExtensions)
+                foreach (string sortFile in SortFiles)
                 {
                     LogList.Add(new LogString("----- ツールパスソート条件ファイル：" + sortFile + " -----", false));
                     // それぞれのファイルを目的のディレクトリにコピー
@@ -380,9 +380,9 @@ namespace QuaraRia.Views
 
             try
             {
-                string[] HoleExtensions = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.hldef", SearchOption.AllDirectories);
-                string[] SortExtensions = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.srtdef", SearchOption.AllDirectories);
-                if (HoleExtensions.Length == 0)
+                string[] HoleFiles = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.hldef", SearchOption.AllDirectories);
+                string[] SortFiles = Directory.GetFiles(EditSettingsVM.SettingMigrationVM.SourceDirectry, "*.srtdef", SearchOption.AllDirectories);
+                if (HoleFiles.Length == 0)
                 {
                     GCDrillExpressCommonEvent.ErrorMessageDialogShow<DrillExpressMigrationPage>(this, "設定ファイル移行", "移行元フォルダに穴属性定義ファイルがありません\nファイル移行処理を中断します", EditSettingsVM.GCDrillConfig.IsDarkMode, true);
                     return;
@@ -399,7 +399,7 @@ namespace QuaraRia.Views
                 OpLibUpdateLog opLog = new OpLibUpdateLog();
 
                 // holeは"*.hldef"の個数分だけループする
-                foreach (string file in HoleExtensions)
+                foreach (string file in HoleFiles)
                 {
                     // DefaultHoleDefinition.hldefの場合は移行しない
                     if (file == SrcDir + "DefaultHoleDefinition.hldef")
@@ -488,7 +488,7 @@ namespace QuaraRia.Views
                     GCDrillSetting.WriteSettings(destSetPath);
                 }
 
-                foreach (string file in SortExtensions)
+                foreach (string file in SortFiles)
                 {
                     // DefaultSortDefinition.srtdefの場合は移行しない
                     if (file == SrcDir + "DefaultSortDefinition.srtdef")
@@ -524,9 +524,9 @@ namespace QuaraRia.Views
             }
 
             // 設定ファイルを読み直す
-            GCDrillExpressSettings GCDrillConfig = new GCDrillExpressSettings();
-            GCDrillExpressSettings.ReadSettings(EditSettingsVM.GCDrillGVal.SettingFilePath, ref GCDrillConfig);
-            EditSettingsVM.GCDrillGVal.GCSettings = GCDrillConfig;
+            GCDrillExpressSettings reloadedSettings = new GCDrillExpressSettings();
+            GCDrillExpressSettings.ReadSettings(EditSettingsVM.GCDrillGVal.SettingFilePath, ref reloadedSettings);
+            EditSettingsVM.GCDrillGVal.GCSettings = reloadedSettings;
 
             // Cleared so the top page does not prompt to save settings that were just reloaded
             // from disk.

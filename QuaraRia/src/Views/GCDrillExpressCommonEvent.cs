@@ -421,10 +421,10 @@ namespace QuaraRia.Views
             messageBoxSettings.messageBoxText = msgText;
 
             // Uses the full-size message window for longer text, keeping mode 0.
-            DrillExpressMessageBoxWindow messageBoxMini = new DrillExpressMessageBoxWindow(messageBoxSettings, IsDarkMode);
+            DrillExpressMessageBoxWindow messageBox = new DrillExpressMessageBoxWindow(messageBoxSettings, IsDarkMode);
             Window parentWindow = MainView.FindParentWindow(page);
-            SetDialogCenterWindow(parentWindow, ref messageBoxMini);
-            messageBoxMini.ShowDialog();
+            SetDialogCenterWindow(parentWindow, ref messageBox);
+            messageBox.ShowDialog();
         }
         #endregion
 

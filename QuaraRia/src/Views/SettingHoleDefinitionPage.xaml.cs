@@ -57,10 +57,10 @@ namespace QuaraRia.Views
                 colorPalletButton.DataContext = i;
 
                 // カラーパレットのグリッド配置
-                int x = i / 10;
-                int y = i % 10;
-                Grid.SetRow(colorPalletButton, x);
-                Grid.SetColumn(colorPalletButton, y);
+                int row = i / 10;
+                int column = i % 10;
+                Grid.SetRow(colorPalletButton, row);
+                Grid.SetColumn(colorPalletButton, column);
                 ColorPalletGrid.Children.Add(colorPalletButton);
             }
 
@@ -471,8 +471,8 @@ namespace QuaraRia.Views
             dialogSettingHoleGroupName.Top = mainWinY + targetOffsetY + 32;  // + 32はヘッダーボタン分
 
             //穴形状定義グループを選択する用のウィジェットを開く
-            bool? holeDrillTypeContinue = dialogSettingHoleGroupName.ShowDialog();
-            if (holeDrillTypeContinue == true)
+            bool? groupDialogResult = dialogSettingHoleGroupName.ShowDialog();
+            if (groupDialogResult == true)
             {
                 // 穴形状定義グループを登録する
                 EditSettingsVM.HoleDefinitionVM.AddGroup(dialogSettingHoleGroupName.SetHoleGroup);
